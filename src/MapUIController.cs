@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using DG.Tweening;
-using UnityEngine.UI.Extensions;
 
 /// <summary>
 /// Slides the map buttons into place and keeps the sound toggle in step with PlayerPrefs.

@@ -1,12 +1,7 @@
-using DarkTonic.MasterAudio;
 using DG.Tweening;
-using Managers;
-using SimpleJson;
 using System.Collections;
-using UI;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityStandardAssets.CrossPlatformInput;
 
 /// <summary>
 /// Flow for the spa level: intro storyboard, five steps, a story cutscene, a reward popup, then the

@@ -1,0 +1,9 @@
+/// <summary>
+/// The scene Level5.
+/// </summary>
+public static class Level5Scene
+{
+    public static void Register()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class FileUtil
+{
+    public static string streamingAssetPath
+    {
+        get { return Application.streamingAssetsPath + "/"; }
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SpaPageViewController : MonoBehaviour
+{
+    public void Init()
+    {
+    }
+
+    public void ShowBella()
+    {
+    }
+}
