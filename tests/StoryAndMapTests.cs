@@ -48,6 +48,10 @@ public class StoryAndMapTests
             Assert.False(play["Map/RoadLvs/L4"].GetComponent<Collider2D>().enabled);
             play.Do("click Map/RoadLvs/L4");
             Assert.Equal(1, UnlockManager.currentLv);
+            float cloudX = play["Map/Cloud"].transform.position.x;
+            play.Do("click Map/Cloud");
+            play.Do("wait 1");
+            Assert.True(play["Map/Cloud"].transform.position.x > cloudX);
             play.Do("click Map/RoadLvs/L3");
             play.Do("wait 3");
             Assert.Equal(3, UnlockManager.currentLv);
