@@ -217,8 +217,8 @@ namespace UnityEngine
         public override bool OverlapPoint(Vector2 point)
         {
             Vector3 scale = transform.lossyScale, c = transform.position;
-            return Math.Abs(point.x - c.x - offset.x * scale.x) <= Math.Abs(size.x * scale.x) / 2
-                && Math.Abs(point.y - c.y - offset.y * scale.y) <= Math.Abs(size.y * scale.y) / 2;
+            return Math.Abs(point.x - c.x - offset.x * scale.x) < Math.Abs(size.x * scale.x) / 2
+                && Math.Abs(point.y - c.y - offset.y * scale.y) < Math.Abs(size.y * scale.y) / 2;
         }
     }
 

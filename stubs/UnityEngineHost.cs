@@ -411,7 +411,7 @@ namespace UnityEngine
             if (t is RectTransform rt && t.gameObject.m_Components.OfType<Graphic>().Any(g => g.enabled && g.raycastTarget))
             {
                 Vector3 c = t.position, s = t.lossyScale;
-                if (Math.Abs(p.x - c.x) <= Math.Abs(rt.sizeDelta.x * s.x) / 2 && Math.Abs(p.y - c.y) <= Math.Abs(rt.sizeDelta.y * s.y) / 2) hit = t.gameObject;
+                if (Math.Abs(p.x - c.x) < Math.Abs(rt.sizeDelta.x * s.x) / 2 && Math.Abs(p.y - c.y) < Math.Abs(rt.sizeDelta.y * s.y) / 2) hit = t.gameObject;
             }
             foreach (Transform child in t.m_Children.ToArray()) Raycast(child, p, ref hit);
         }
