@@ -291,6 +291,7 @@ public class ClassRoomGameController : BaseView
 
     public void OnDeskHover(CollisionTriggerTool tool)
     {
+        tool.SetDragEnable(false);
         var item = tool.drager.dragTarget.Find("Item").GetComponent<ObjectOnDesk>();
         if (item != null)
         {
