@@ -30,6 +30,12 @@ public class TimetablePopup : BasePopUp
         transform.Find("Container/Bg").GetComponent<UnityEngine.UI.Image>().sprite = loadedSprite["Level3/second_kechengbiao_bg.png"];
     }
 
+    protected override void OnShow()
+    {
+        base.OnShow();
+        MoveItemToStartSlot();
+    }
+
     public void MoveItemToStartSlot()
     {
         StartCoroutine(PlayMoveToStratSlotAnim());
