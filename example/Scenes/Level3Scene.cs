@@ -148,7 +148,9 @@ public static class Level3Scene
         TimetablePopup popup = Kit.Add<TimetablePopup>(root);
         popup.preloadPaths.Add("Level3/second_kechengbiao_bg.png");
         Kit.Img("Bg", Kit.UI("Container", root), 0, 0, 900, 600);
-        popup.m_Progress = Kit.Txt("Progress", root, 0, 250).transform;
+        Text progress = Kit.Txt("Progress", root, 0, 250);
+        progress.text = "0 / " + TimetablePopup.CHIP_COUNT;
+        popup.m_Progress = progress.transform;
         popup.m_DragStartSlot = new List<RectTransform>();
         popup.m_DragEndSlot = new List<RectTransform>();
         popup.m_DragItemList = new List<RectTransform>();
