@@ -3,19 +3,50 @@ using Xunit;
 
 public class StoreTests
 {
+    const string PaidTool = "Canvas/Left/FirstBar/PaidTool";
+
     [Fact]
-    public void UnpaidTheStoreStaysOpenAndNothingIsBought()
+    public void UnpaidTheToolsStayLockedAndTheStoreOpen()
     {
-        using (var play = new Play())
+        using (var play = new Play(3))
         {
             play.Load("MapPage", 3);
             play.Do("click Map/Shop");
+            play.Do("wait 1");
+            Assert.NotNull(play["IapPopUp(Clone)"]);
+            play.Load("Level3", 12);
+            play.Do("click " + PaidTool);
             play.Do("wait 1");
             play.Do("click IapPopUp(Clone)/Buy");
             play.Do("wait 1");
             Assert.Contains("billing Full_Level unpaid", play.Trace);
             Assert.NotNull(play["IapPopUp(Clone)"]);
-            Assert.False(IapPopUp.IsBought(IapPopUp.IapShopType.Full_Level));
+            Assert.True(play[PaidTool + "/Lock"].activeSelf);
+            Assert.False(UnlockManager.instance.GetToolUnlockStatus(play[PaidTool].GetComponent<BaseTool>()));
+            Assert.Contains("module  comb1.0_core_classroom (ads)", play.Trace);
+        }
+    }
+
+    [Fact]
+    public void PaidBuyingTheFullVersionUnlocksTheLevelsToolsNowAndOnTheNextStart()
+    {
+        using (var play = new Play(3))
+        {
+            PluginManager.Instance.SetPaidForTest(true);
+            play.Load("Level3", 12);
+            play.Do("click " + PaidTool);
+            play.Do("wait 1");
+            play.Do("click IapPopUp(Clone)/Buy");
+            play.Do("wait 1");
+            Assert.Contains("billing Full_Level paid", play.Trace);
+            Assert.Null(play["IapPopUp(Clone)"]);
+            Assert.False(play[PaidTool + "/Lock"].activeSelf);
+            Assert.True(UnlockManager.instance.GetToolUnlockStatus(play[PaidTool].GetComponent<BaseTool>()));
+            play.Load("Level3", 1);
+            Assert.False(play[PaidTool + "/Lock"].activeSelf);
+            play.Do("click " + PaidTool);
+            play.Do("wait 1");
+            Assert.Null(play["IapPopUp(Clone)"]);
         }
     }
 }
