@@ -75,6 +75,19 @@ public static class Program
         return text + "; children: " + string.Join(" ", Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).name));
     }
 
+    static int Painted(Texture2D tex)
+    {
+        int count = 0;
+        for (int y = 0; y < tex.height; y++)
+        {
+            for (int x = 0; x < tex.width; x++)
+            {
+                count += tex.GetPixel(x, y).a > 0 ? 1 : 0;
+            }
+        }
+        return count;
+    }
+
     static string State(Component c)
     {
         switch (c)
@@ -88,6 +101,7 @@ public static class Program
             case ParticleSystem p: return p.isPlaying ? "playing" : "stopped";
             case Animator a: return "state " + a.state;
             case Animation a: return "clip " + a.clip;
+            case RenderTexturePainter p: return p.renderTexture ? Painted(p.renderTexture) + " pixels painted" : "";
             case Collider2D: return "";
             case Transform: return null;
             default: return c is Behaviour ? "" : null;

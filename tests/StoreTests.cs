@@ -49,4 +49,23 @@ public class StoreTests
             Assert.Null(play["IapPopUp(Clone)"]);
         }
     }
+
+    [Fact]
+    public void PaidBuyingFromAnOpenPopupUnlocksItsToolIcons()
+    {
+        using (var play = new Play(2))
+        {
+            const string Color29 = "MakeupLisptickPopup(Clone)/Canvas/SecondBar/Content/LisptickIcons/Color_29";
+            PluginManager.Instance.SetPaidForTest(true);
+            play.Load("Level2", 10);
+            play.Do("click Canvas/Left/FirstBar/Lipstick");
+            play.Do("wait 2");
+            Assert.True(play[Color29 + "/Lock"].activeSelf);
+            play.Do("click " + Color29);
+            play.Do("wait 1");
+            play.Do("click IapPopUp(Clone)/Buy");
+            play.Do("wait 1");
+            Assert.False(play[Color29 + "/Lock"].activeSelf);
+        }
+    }
 }
