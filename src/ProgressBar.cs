@@ -1,6 +1,16 @@
 using UnityEngine;
+using UnityEngine.UI;
 
+/// <summary>
+/// The level's progress bar: progress (0 to 1) is the fill of its image.
+/// </summary>
 public class ProgressBar : MonoBehaviour
 {
-    public float progress;
+    public Image fill;
+
+    public float progress
+    {
+        get { return fill.fillAmount; }
+        set { fill.fillAmount = value; }
+    }
 }
