@@ -1,0 +1,164 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class Level4Tests
+{
+    const string Bar = "Canvas/Left/FirstBar/", Card = "MakeTableCardPopup(Clone)/Content/Paint/Container/";
+    const string Drinks = "MakeDrinkPopup(Clone)/Carousel/Content/";
+
+    // ~ first bar, ^ tablecloth bar, % card painting, @ drink carousel.
+    static readonly string[] Steps =
+    {
+        "drag ~RagTool View/Garbage/Rubbish1;wait 1;drag ~RagTool View/Garbage/Rubbish2;wait 1;drag ~RagTool View/Garbage/Rubbish3;wait 3",
+        "click ~TableClothMenu;wait 3;click ^2;wait 1;click ^Done;wait 3",
+        "drag ~TableCardMenu View/Table/Drop;wait 3;click MakeTableCardPopup(Clone)/Content/SelectCard/1;wait 1;drag %Lipstick %Tabs/Color;click MakeTableCardPopup(Clone)/Close;wait 3",
+        "drag ~FoodMenu View/Table/Drop;wait 3",
+        "drag ~DrinkMenu View/Table/Drop;wait 5;click @Drink_2;wait 3;click @Drink_3;wait 2;click @Drink_3;wait 3;drag @Drink_4 @Drink_3;wait 1;click @Drink_4;wait 5",
+    };
+
+    static void Do(Play play, string lines)
+    {
+        foreach (string line in lines.Split(';'))
+        {
+            play.Do(line.Replace("~", Bar).Replace("^", "Canvas/Left/SecondBar/ScrollBar/Viewport/Content/TableClothBar/")
+                .Replace("%", Card).Replace("@", Drinks));
+        }
+    }
+
+    static void Step(Play play, int step)
+    {
+        Do(play, Steps[step - 1]);
+        for (int i = 0; step == 4 && i < 9; i++)
+        {
+            Do(play, "drag MakeSandwichPopup(Clone)/Content/PlateNode/Slot" + i % 3 + "/" + i + " View/FoodBox;wait " + (i == 8 ? 3 : i % 3 == 2 ? 1.5 : 0));
+        }
+    }
+
+    static Play Start(int steps)
+    {
+        var play = new Play(4);
+        play.Load("Level4", 20);
+        for (int s = 1; s <= steps; s++)
+        {
+            Step(play, s);
+        }
+        return play;
+    }
+
+    static int Count(Play play, string text) => play.Trace.Split(text).Length - 1;
+
+    [Fact]
+    public void TheCanteenPlaysThroughToTheMapUnlockAndThePresent()
+    {
+        using (var play = Start(1))
+        {
+            Assert.Contains("music   lv4/lv4story", play.Trace);
+            Do(play, "click Canvas/Right/BtnTip");
+            Assert.True(play[Bar + "TableClothMenu/UIHandTips"].activeSelf);
+            Do(play, "click Canvas/Right/BtnProgress;wait 1");
+            Assert.True(play["CateenChecklistPopup(Clone)/Steps/Step1/Done"].activeSelf);
+            Do(play, "click CateenChecklistPopup(Clone)/Close;wait 1");
+            for (int s = 2; s <= 5; s++)
+            {
+                Step(play, s);
+            }
+            Assert.Equal("CardPlace1", play["Canvas/TableCard/Canvas/Mask"].GetComponent<Image>().sprite.name);
+            Assert.True(play["View/Table/Food/Plant1/Food1"].activeSelf);
+            Assert.Equal("Layer1", play["View/Table/Drink/Water3"].GetComponent<SpriteRenderer>().sprite.name);
+            Do(play, "wait 70");
+            Assert.Contains("music   lv4/dialogue16", play.Trace);
+            Assert.Equal(5, PlayerPrefs.GetInt("mapLevel"));
+            Assert.Equal(5, BasePageManager.sharedData["UnlockedMap"]);
+            Assert.Contains("prefab  PresentPopup", play.Trace);
+            Assert.Equal(0, Engine.errors);
+        }
+    }
+
+    [Fact]
+    public void TheBinSlidesBackWithFewerThanThreePiecesAndTheThirdCleansUp()
+    {
+        using (var play = Start(0))
+        {
+            Do(play, "drag ~RagTool View/Garbage/Rubbish1;wait 1;drag ~RagTool View/Garbage/Rubbish2;wait 1");
+            Transform bin = play["View/Garbage/Rubbish4"].transform;
+            Assert.Equal(2, bin.childCount);
+            Assert.Equal(6, bin.localPosition.x);
+            Do(play, "click ~TableClothMenu");
+            Assert.False(play["View/Table/TableCloth"].activeSelf);
+            Do(play, "drag ~RagTool View/Garbage/Rubbish3;wait 3");
+            Assert.True(SchoolCanteenPageManager.Instance.STEP_1);
+            Do(play, "click ~TableClothMenu");
+            Assert.True(play["View/Table/TableCloth"].activeSelf);
+        }
+    }
+
+    [Fact]
+    public void AFoodCountsOnceAndOnlyTheOfferedPlateMoves()
+    {
+        using (var play = Start(3))
+        {
+            const string plate = "drag MakeSandwichPopup(Clone)/Content/PlateNode/";
+            Do(play, "drag ~FoodMenu View/Table/Drop;wait 3");
+            int shiny = Count(play, "UI/shiny");
+            Do(play, plate + "Slot1/1 View/FoodBox");
+            Assert.Equal(shiny, Count(play, "UI/shiny"));
+            Do(play, plate + "Slot0/0 View/FoodBox;" + plate + "Slot0/0 View/FoodBox");
+            Assert.Equal(shiny + 1, Count(play, "UI/shiny"));
+            Image[] done = play["MakeSandwichPopup(Clone)"].GetComponent<MakeUpSandwichPopup>().CompleteIcons;
+            Assert.Equal(1, done[0].color.a);
+            Do(play, plate + "Slot1/1 View/FoodBox");
+            Assert.Equal(1, done[1].color.a);
+        }
+    }
+
+    [Fact]
+    public void PaintStaysInsideTheCardsMaskAndGoesOnTheTable()
+    {
+        using (var play = Start(2))
+        {
+            Do(play, "drag ~TableCardMenu View/Table/Drop;wait 3;click MakeTableCardPopup(Clone)/Content/SelectCard/0;wait 1.5");
+            Do(play, "click %Tools/Viewport/Content/PenBar/Pen_1");
+            Engine.Press(new Vector3(0, 0.6f, 0));
+            Engine.Frame();
+            Engine.Move(new Vector3(-1.9f, 0.6f, 0));
+            Engine.Frame();
+            Engine.Release(new Vector3(-1.9f, 0.6f, 0));
+            Engine.Frame();
+            Texture2D canvas = play[Card + "Lipstick"].GetComponent<RenderTexturePainter>().renderTexture;
+            Color pen = new Color32(255, 98, 216, 255);
+            Assert.Equal(pen, canvas.GetPixel(30, 50));
+            Assert.Equal(0, canvas.GetPixel(19, 50).a);
+            Assert.Equal(0, canvas.GetPixel(100, 70).a);
+            Do(play, "click MakeTableCardPopup(Clone)/Close;wait 1");
+            Assert.Same(canvas, play["Canvas/TableCard/Lipstick"].GetComponent<RenderTexturePainter>().canvasMat.mainTexture);
+        }
+    }
+
+    [Fact]
+    public void AnOffCentreDrinkMovesToTheCentreAndOnlyTheCentredOnePours()
+    {
+        using (var play = Start(4))
+        {
+            Do(play, "drag ~DrinkMenu View/Table/Drop;wait 5;click @Drink_3;wait 2");
+            Assert.DoesNotContain("lv4/drink_use", play.Trace);
+            Assert.Equal(120, play[Drinks + "Drink_3"].transform.localPosition.x, 0);
+            Do(play, "click @Drink_3;wait 3");
+            Assert.Equal("Layer2", play["MakeDrinkPopup(Clone)/Cup/Water1"].GetComponent<Image>().sprite.name);
+            Do(play, "drag @Drink_3 @Drink_2;wait 1");
+            Assert.Equal(120, play[Drinks + "Drink_4"].transform.localPosition.x, 0);
+        }
+    }
+
+    [Fact]
+    public void SkippingTheStoryEndsItAndStillUnlocksTheMap()
+    {
+        using (var play = Start(5))
+        {
+            Do(play, "wait 10;click Canvas/SkipBtn;wait 70");
+            Assert.DoesNotContain("lv4/dialogue9", play.Trace);
+            Assert.Equal(5, PlayerPrefs.GetInt("mapLevel"));
+            Assert.Equal(1, Count(play, "prefab  PresentPopup"));
+        }
+    }
+}
