@@ -70,7 +70,7 @@ public static class Level4Scene
         for (int i = 0; i < 3; i++)
         {
             Transform piece = Kit.SpriteNode("Rubbish" + (i + 1), garbage, i * 2.25f - 2, new[] { 0.2f, 2.5f, 1.5f }[i]).transform;
-            rubbish[i] = Kit.Box(piece, 0.8f, 0.8f);
+            rubbish[i] = Kit.Box(piece);
             rubbishTips[i] = Kit.SpriteNode("Tip" + (i + 1), garbage, piece.localPosition.x, piece.localPosition.y).gameObject;
             rubbishTips[i].SetActive(false);
         }
