@@ -28,10 +28,14 @@ public static class Kit
         return r;
     }
 
-    public static BoxCollider2D Box(Transform t, float w = 1, float h = 1)
+    /// <summary>A box the size of the object's sprite (or one unit), or of the size given.</summary>
+    public static BoxCollider2D Box(Transform t, float w = 0, float h = 0)
     {
         BoxCollider2D box = Add<BoxCollider2D>(t);
-        box.size = new Vector2(w, h);
+        if (w > 0)
+        {
+            box.size = new Vector2(w, h);
+        }
         return box;
     }
 

@@ -208,7 +208,8 @@ namespace UnityEngine
         public Vector2 size = Vector2.one;
         public Vector2 offset;
 
-        void Awake()
+        // Added beside a sprite, the box takes the sprite's size, as Unity does.
+        internal override void Added()
         {
             Sprite s = GetComponent<SpriteRenderer>()?.sprite;
             if (s) size = new Vector2(s.rect.width / s.pixelsPerUnit, s.rect.height / s.pixelsPerUnit);

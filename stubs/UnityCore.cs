@@ -85,6 +85,7 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type);
             Attach(c);
+            c.Added();
             Engine.Added(c);
             return c;
         }
@@ -122,6 +123,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
+        internal virtual void Added() { }
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
