@@ -205,7 +205,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         public Vector2 offset;
 
         // Added beside a sprite, the box takes the sprite's size, as Unity does.

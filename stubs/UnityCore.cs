@@ -194,7 +194,6 @@ namespace UnityEngine
         public Transform parent { get => m_Parent; set => SetParent(value); }
         public int childCount => m_Children.Count;
         public Transform GetChild(int index) => m_Children[index];
-        public int GetSiblingIndex() => m_Parent is null ? Engine.roots.IndexOf(gameObject) : m_Parent.m_Children.IndexOf(this);
 
         public Vector3 lossyScale => m_Parent is null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale);
 

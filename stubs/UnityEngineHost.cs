@@ -156,7 +156,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs a builder with Awake held back until every object and field is in place, as a scene load does.</summary>
-        public static T Build<T>(Func<T> build)
+        internal static T Build<T>(Func<T> build)
         {
             building++;
             T result;
@@ -522,7 +522,6 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out string v) ? int.Parse(v) : defaultValue;
         public static void SetInt(string key, int value) => Values[key] = value.ToString();
-        public static bool HasKey(string key) => Values.ContainsKey(key);
 
         public static void Save()
         {
