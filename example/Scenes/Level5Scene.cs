@@ -45,7 +45,7 @@ public static class Level5Scene
         ui.firstBar = Kit.UI("FirstBar", canvas, -90, 0, 160, 600);
         ui.firstBar.gameObject.SetActive(false);
         Kit.Img("Bg", ui.firstBar, 0, 0, 160, 600).raycastTarget = false;
-        // The level's tools are not in the first commit: each icon stands for one, finishing its step.
+        // The level's own tools are not among the scripts: each icon stands for one and finishes its step.
         for (int i = 1; i <= 5; i++)
         {
             int step = i;
