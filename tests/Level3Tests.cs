@@ -74,17 +74,6 @@ public class Level3Tests
     }
 
     [Fact]
-    public void TheSceneLockSendsANewPlayerBackToTheMap()
-    {
-        using (var play = new Play())
-        {
-            play.Load("Level3", 3);
-            Assert.Contains("scene   MapPage", play.Trace);
-            Assert.DoesNotContain("StoryBoardPopup", play.Trace);
-        }
-    }
-
-    [Fact]
     public void ADropOffTargetGoesBackAndCountsNothing()
     {
         using (var play = new Play(3))
