@@ -87,6 +87,15 @@ public static class Kit
         return Add<ParticleSystem>(Node(name, parent));
     }
 
+    /// <summary>The four particles every level page shares.</summary>
+    public static void PageParticles(GamePageManager page, Transform parent = null)
+    {
+        page.quanpingParticle = Particle("QuanpingParticle", parent);
+        page.quanpingsmallParticle = Particle("QuanpingSmallParticle", parent);
+        page.togetherParticle = Particle("TogetherParticle", parent);
+        page.levelfinishParticle = Particle("LevelFinishParticle", parent);
+    }
+
     public static Material Mat(string name)
     {
         return new Material { name = name, mainTexture = Pic(name).texture };

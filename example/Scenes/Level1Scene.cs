@@ -20,10 +20,7 @@ public static class Level1Scene
     {
         RingDesignManager manager = Kit.Add<RingDesignManager>(Kit.Node("Level1"));
         manager.bgMusic = Kit.Clip("lv1/bgm");
-        manager.quanpingParticle = Kit.Particle("QuanpingParticle", manager.transform);
-        manager.quanpingsmallParticle = Kit.Particle("QuanpingSmallParticle", manager.transform);
-        manager.togetherParticle = Kit.Particle("TogetherParticle", manager.transform);
-        manager.levelfinishParticle = Kit.Particle("LevelFinishParticle", manager.transform);
+        Kit.PageParticles(manager, manager.transform);
         manager.replaceParticle = Kit.Particle("ReplaceParticle", manager.transform);
 
         // The ring view: the stone, then the ring (inactive until polished) with every tool's parts.

@@ -22,10 +22,7 @@ public static class Level3Scene
         Transform root = Kit.Node("Level3");
         ClassRoomPageManager manager = Kit.Add<ClassRoomPageManager>(root);
         manager.preloadPaths.AddRange(new[] { "Level3/bg.jpg", "Level3/kechengbiao2.png", "Level3/qianshou.png" });
-        manager.quanpingParticle = Kit.Particle("QuanpingParticle", root);
-        manager.quanpingsmallParticle = Kit.Particle("QuanpingSmallParticle", root);
-        manager.togetherParticle = Kit.Particle("TogetherParticle", root);
-        manager.levelfinishParticle = Kit.Particle("LevelFinishParticle", root);
+        Kit.PageParticles(manager, root);
         manager.CharactorMat = Kit.Mat("Charactor");
         manager.m_StoryController = Kit.Add<ClassRoomStoryController>(Kit.Node("Story", root));
 

@@ -23,10 +23,7 @@ public static class Level4Scene
     {
         SchoolCanteenPageManager manager = Kit.Add<SchoolCanteenPageManager>(Kit.Node("Level4"));
         manager.preloadPaths.AddRange(new[] { "Level4/ui_1.png", "Level4/startpage.png" });
-        manager.quanpingParticle = Kit.Particle("QuanpingParticle");
-        manager.quanpingsmallParticle = Kit.Particle("QuanpingSmallParticle");
-        manager.togetherParticle = Kit.Particle("TogetherParticle");
-        manager.levelfinishParticle = Kit.Particle("LevelFinishParticle");
+        Kit.PageParticles(manager);
         manager.StoryBgm = Kit.Clip("lv4/storybgm");
         manager.EndStoryMat = Kit.Mat("EndStory");
         manager.BellaIcon = Kit.Pic("BellaIcon");
