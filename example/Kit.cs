@@ -96,6 +96,43 @@ public static class Kit
         page.levelfinishParticle = Particle("LevelFinishParticle", parent);
     }
 
+    /// <summary>
+    /// Icons standing for a level's tools that are not among the scripts: Tool n finishes step n, once.
+    /// </summary>
+    public static void StepIcons(GamePageManager page, Transform bar, int first, System.Action checkLevelComplete)
+    {
+        for (int i = first; i <= 5; i++)
+        {
+            System.Reflection.FieldInfo step = typeof(GamePageManager).GetField("STEP_" + i);
+            Add<ToolIconButton>(Img("Tool" + i, bar, 0, 300 - i * 100).transform).onClick.AddListener(() =>
+            {
+                if (!(bool)step.GetValue(page))
+                {
+                    step.SetValue(page, true);
+                    checkLevelComplete();
+                }
+            });
+        }
+    }
+
+    /// <summary>The dialogue: bubbles "Left" and "Right" with their text, icon and name pictures, and "Next".</summary>
+    public static TalkUIController TalkUI(Transform canvas)
+    {
+        RectTransform talk = UI("TalkUI", canvas);
+        foreach (string side in new[] { "Left", "Right" })
+        {
+            RectTransform bubble = UI(side, talk, side == "Left" ? -300 : 300, 150, 500, 200);
+            foreach (string part in new[] { "Text", "Icon", "Name" })
+            {
+                Img(part, bubble).raycastTarget = false;
+            }
+            bubble.gameObject.SetActive(false);
+        }
+        Add<Button>(Img("Next", talk, 500, -250).transform).gameObject.SetActive(false);
+        talk.gameObject.SetActive(false);
+        return Add<TalkUIController>(talk);
+    }
+
     public static Material Mat(string name)
     {
         return new Material { name = name, mainTexture = Pic(name).texture };

@@ -5,15 +5,13 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// A popup: preloads its pictures (and waits for checkViewLoaded), grows out of the tapped item, and
-/// shrinks away and is destroyed when closed.
+/// A popup: preloads its pictures (and waits for checkViewLoaded), grows in, and shrinks away and is
+/// destroyed when closed.
 /// </summary>
 public class BasePopUp : BaseView
 {
-    private static readonly List<BasePopUp> s_Shown = new List<BasePopUp>();
+    private static readonly List<BasePopUp> m_Shown = new List<BasePopUp>();
 
-    [HideInInspector]
-    public Transform from;
     public BaseView checkViewLoaded;
     public UnityEvent onCloseEvent = new UnityEvent();
     public UnityEvent onCloseAnimCompleteEvent = new UnityEvent();
@@ -31,7 +29,7 @@ public class BasePopUp : BaseView
             yield return null;
         }
         OnStart();
-        s_Shown.Add(this);
+        m_Shown.Add(this);
         if (IapPopUp.IsBought(IapPopUp.IapShopType.Full_Level))
         {
             OnUnlockContents();
@@ -76,7 +74,7 @@ public class BasePopUp : BaseView
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        s_Shown.Remove(this);
+        m_Shown.Remove(this);
     }
 
     protected void UnlockToolIcons(RectTransform icons)
@@ -89,7 +87,7 @@ public class BasePopUp : BaseView
 
     public static void UnlockShownPopups()
     {
-        foreach (BasePopUp popup in s_Shown.ToArray())
+        foreach (BasePopUp popup in m_Shown.ToArray())
         {
             popup.OnUnlockContents();
         }

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public class Loading : MonoBehaviour
 {
-    private static Loading s_Current;
+    private static Loading m_Current;
 
     public static void Create(string scene, float delay = 0)
     {
@@ -16,8 +16,8 @@ public class Loading : MonoBehaviour
         GameObject go = new GameObject("Loading", typeof(RectTransform));
         DontDestroyOnLoad(go);
         go.AddComponent<Image>().rectTransform.sizeDelta = new Vector2(100000, 100000);
-        s_Current = go.AddComponent<Loading>();
-        s_Current.StartCoroutine(s_Current.Load(scene, delay));
+        m_Current = go.AddComponent<Loading>();
+        m_Current.StartCoroutine(m_Current.Load(scene, delay));
     }
 
     private IEnumerator Load(string scene, float delay)
@@ -28,9 +28,9 @@ public class Loading : MonoBehaviour
 
     public static void Remove()
     {
-        if (s_Current)
+        if (m_Current)
         {
-            Destroy(s_Current.gameObject);
+            Destroy(m_Current.gameObject);
         }
     }
 }

@@ -267,7 +267,7 @@ public class MakeUpTableCardPopup : BasePopUp
 			{
 				SchoolCanteenPageManager.Instance.quanpingParticle.Play();
 				SchoolCanteenPageManager.Instance.schoolCanteenUIContoller.RefreshTableCard(
-					CardPlace[SelectIndex], Stick.sprite, lisptickPaint, CardColor.color, SelectIndex + 1);
+					CardPlace[SelectIndex], Stick.color.a > 0 ? Stick.sprite : null, lisptickPaint, CardColor.color, SelectIndex + 1);
 			}
 		});
 

@@ -172,6 +172,8 @@ public class SchoolCanteenPageManager : GamePageManager
 		// Stopping all coroutines cancels the running ShowStory on this manager, so no later
 		// dialogue fires after a skip.
 		StopAllCoroutines();
+		TalkUI.StopSound();
+		TalkUI.gameObject.SetActive(false);
 		StartCoroutine(ShowLevelComplete(0));
 	}
 

@@ -108,10 +108,12 @@ public class SchoolCanteenUIController : MonoBehaviour {
 
 	/// <summary>
 	/// Checks the furthest flag first, so the hand tip points at the tool the child should use
-	/// next; once step 3 is done, it keeps pointing at the food menu.
+	/// next.
 	/// </summary>
 	public void OnClickUnlockItem () {
-		if (SchoolCanteenPageManager.Instance.STEP_3)
+		if (SchoolCanteenPageManager.Instance.STEP_4)
+			StartCoroutine (ShowHandTips (firstBar.transform.Find ("DrinkMenu/UIHandTips").gameObject));
+		else if (SchoolCanteenPageManager.Instance.STEP_3)
 			StartCoroutine (ShowHandTips (firstBar.transform.Find ("FoodMenu/UIHandTips").gameObject));
 		else if (SchoolCanteenPageManager.Instance.STEP_2)
 			StartCoroutine (ShowHandTips (firstBar.transform.Find ("TableCardMenu/UIHandTips").gameObject));

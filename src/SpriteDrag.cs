@@ -24,8 +24,8 @@ public class SpriteDrag : MonoBehaviour
         Vector3 mouse = Input.mousePosition;
         if (Input.GetMouseButtonDown(0))
         {
-            Collider2D col = GetComponent<Collider2D>();
-            if (col && col.enabled && col.OverlapPoint(mouse) && !(dragCheckUGUI && EventSystem.current.IsPointerOverGameObject()))
+            // Only the sprite on top takes the press, as a touch on a stack of sprites does.
+            if (SpriteLayerInputManager.TopObjectAtMouse() == gameObject && !(dragCheckUGUI && EventSystem.current.IsPointerOverGameObject()))
             {
                 m_Dragging = true;
                 m_GrabOffset = transform.position - mouse;

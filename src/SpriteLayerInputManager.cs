@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// Turns a mouse press and release on 2D colliders into a TouchEvent sent to OnClick on this object.
+/// Turns a mouse press and release on the same 2D collider into a TouchEvent sent to OnClick on this object.
 /// </summary>
 public class SpriteLayerInputManager : MonoBehaviour
 {
@@ -23,7 +23,8 @@ public class SpriteLayerInputManager : MonoBehaviour
         else if (Input.GetMouseButtonUp(0) && m_PressObject)
         {
             GameObject pointerOn = TopObjectAtMouse();
-            if (pointerOn)
+            // A tap is a press and a release on the same object.
+            if (pointerOn == m_PressObject)
             {
                 gameObject.SendMessage("OnClick", new TouchEvent { pressObject = m_PressObject, pointerOnObject = pointerOn });
             }
@@ -32,7 +33,7 @@ public class SpriteLayerInputManager : MonoBehaviour
     }
 
     // The collider drawn on top: highest sorting order, later in the hierarchy on a tie.
-    static GameObject TopObjectAtMouse()
+    internal static GameObject TopObjectAtMouse()
     {
         GameObject top = null;
         int order = int.MinValue;

@@ -26,6 +26,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     public event Action<UGUIDrag> OnTweenOverAction;
 
     Vector3 m_StartPosition;
+    Vector3 m_StartScale;
     bool m_Backing;
 
     void Awake()
@@ -35,6 +36,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
             dragTarget = transform;
         }
         m_StartPosition = dragTarget.localPosition;
+        m_StartScale = dragTarget.localScale;
     }
 
     public void OnBeginDrag(PointerEventData eventData)
@@ -88,8 +90,12 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         });
     }
 
+    /// <summary>
+    /// Puts the target back at once, with the scale it had at start.
+    /// </summary>
     public void SetDefaultPosition()
     {
         dragTarget.localPosition = m_StartPosition;
+        dragTarget.localScale = m_StartScale;
     }
 }

@@ -291,17 +291,14 @@ namespace DG.Tweening
             });
         }
 
-        public static Tweener DOAnchorPos(this RectTransform t, Vector2 end, float duration, bool snapping = false) =>
-            Vector(t, duration, () => t.anchoredPosition, end, v => t.anchoredPosition = Snap(v, snapping));
+        public static Tweener DOAnchorPos(this RectTransform t, Vector2 end, float duration) =>
+            Vector(t, duration, () => t.anchoredPosition, end, v => t.anchoredPosition = v);
 
         public static Tweener DOAnchorPosX(this RectTransform t, float end, float duration, bool snapping = false) =>
-            Float(t, duration, () => t.anchoredPosition.x, end, x => t.anchoredPosition = Snap(new Vector2(x, t.anchoredPosition.y), snapping));
+            Float(t, duration, () => t.anchoredPosition.x, end, x => t.anchoredPosition = new Vector2(x, t.anchoredPosition.y));
 
-        public static Tweener DOAnchorPosY(this RectTransform t, float end, float duration, bool snapping = false) =>
-            Float(t, duration, () => t.anchoredPosition.y, end, y => t.anchoredPosition = Snap(new Vector2(t.anchoredPosition.x, y), snapping));
-
-        static Vector2 Snap(Vector2 v, bool snapping) =>
-            snapping ? new Vector2(Mathf.RoundToInt(v.x), Mathf.RoundToInt(v.y)) : v;
+        public static Tweener DOAnchorPosY(this RectTransform t, float end, float duration) =>
+            Float(t, duration, () => t.anchoredPosition.y, end, y => t.anchoredPosition = new Vector2(t.anchoredPosition.x, y));
 
         public static Tweener DOColor(this SpriteRenderer r, Color end, float duration)
         {

@@ -186,7 +186,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
         public string clip;
-        public bool isPlaying => clip != null;
         public AnimationState this[string name] => m_States.TryGetValue(name, out AnimationState s) ? s : m_States[name] = new AnimationState();
         public bool Play() => Play("default");
 
@@ -206,7 +205,6 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = new Vector2(1, 1);
-        public Vector2 offset;
 
         // Added beside a sprite, the box takes the sprite's size, as Unity does.
         internal override void Added()
@@ -218,8 +216,8 @@ namespace UnityEngine
         public override bool OverlapPoint(Vector2 point)
         {
             Vector3 scale = transform.lossyScale, c = transform.position;
-            return Math.Abs(point.x - c.x - offset.x * scale.x) < Math.Abs(size.x * scale.x) / 2
-                && Math.Abs(point.y - c.y - offset.y * scale.y) < Math.Abs(size.y * scale.y) / 2;
+            return Math.Abs(point.x - c.x) < Math.Abs(size.x * scale.x) / 2
+                && Math.Abs(point.y - c.y) < Math.Abs(size.y * scale.y) / 2;
         }
     }
 

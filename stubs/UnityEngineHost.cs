@@ -420,7 +420,6 @@ namespace UnityEngine
     public static class Time
     {
         internal static double m_Time;
-        public static float time => (float)m_Time;
         public static float deltaTime => Engine.frameTime;
         public static int frameCount { get; internal set; }
     }

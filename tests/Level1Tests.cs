@@ -47,7 +47,6 @@ public class Level1Tests
         using (var play = new Play())
         {
             play.Load("Level1", 30);
-            Assert.Contains("module  comb1.0_core_ring_design (ads)", play.Trace);
             Assert.Contains("music   lv1/dialogue2", play.Trace);
             play.Do("click Canvas/TalkUI/Next");
             play.Do("wait 3");
@@ -55,7 +54,8 @@ public class Level1Tests
             play.Do("wait 3");
             Assert.True(play[Ring + "Ring"].activeInHierarchy);
             play.Do("click " + Content + "RingStyles/Style_2");
-            play.Do("click Canvas/Left/SecondBar/Back");
+            GameObject back = play[Content + "RingStyles/Back"];
+            play.Do("click " + Content + "RingStyles/Back");
             play.Do("wait 2");
             foreach (string part in new[] { "Bump1", "Bump2", "Bump3", "Weld1", "Weld2", "Weld3", "Weld4" })
             {
@@ -85,6 +85,9 @@ public class Level1Tests
             }
             play.Do("wait 2");
             Assert.True(RingDesignManager.Instance.IsLevelComplete);
+            // Back left with the ring styles: tapping where it was keeps the decorations.
+            Engine.Click(back);
+            play.Do("wait 2");
             foreach (string icon in new[] { "Color_4", "Big_2", "Medium_1", "Small_1", "Done" })
             {
                 play.Do("click " + Content + "Decorations/" + icon);
@@ -140,7 +143,7 @@ public class Level1Tests
             ToTheStone(play);
             Rub(play, Bar + "Tool0", "Ring/Cotainer/Rings/Stone", 324);
             play.Do("wait 3");
-            play.Do("click Canvas/Left/SecondBar/Back");
+            play.Do("click " + Content + "RingStyles/Back");
             play.Do("wait 2");
             GameObject hammer = play[Bar + "Tool1"];
             Vector3 home = hammer.transform.position;

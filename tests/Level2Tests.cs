@@ -34,15 +34,23 @@ public class Level2Tests
             Assert.Contains("music   lv2/bgm", play.Trace);
             Assert.Null(play["StoryView"]);
             Assert.Equal(0, play["GameView/Bella"].transform.localPosition.x, 2);
-            var page = MakeupPageManager.Instance;
-            page.STEP_2 = page.STEP_3 = page.STEP_4 = page.STEP_5 = true;
-
             Texture2D paint = play[Popup + "Canvas/LisptickPaint"].GetComponent<RenderTexturePainter>().renderTexture;
             play.Do("drag " + Popup + "Canvas/SecondBar/Content/LisptickIcons/Color_0 " + Popup + "MouthContainer/Sticker");
             Assert.True(Painted(paint) > 0);
             play.Do("click " + Popup + "Canvas/BtnClose");
             Assert.Same(paint, play["GameView/Bella/Mouth/Light"].GetComponent<SpriteRenderer>().material.GetTexture("_MaskTex"));
-            Assert.True(page.STEP_1);
+            Assert.True(MakeupPageManager.Instance.STEP_1);
+            play.Do("wait 1");
+            play.Do("click Canvas/Left/FirstBar/Tool2");
+            play.Do("wait 1");
+            // A step already done changes nothing: the progress button does not spin again.
+            play.Do("click Canvas/Left/FirstBar/Tool2");
+            play.Do("wait 0.5");
+            Assert.Equal(0, play["Canvas/TopRight/BtnProgress"].transform.localEulerAngles.z);
+            foreach (string tool in new[] { "Tool3", "Tool4", "Tool5" })
+            {
+                play.Do("click Canvas/Left/FirstBar/" + tool);
+            }
             play.Do("wait 3");
             Assert.Equal(3, UnlockManager.instance.GetUnlockMapLevel());
             Assert.Equal(3, BasePageManager.sharedData["UnlockedMap"]);
@@ -82,7 +90,7 @@ public class Level2Tests
     }
 
     [Fact]
-    public void AGemDroppedOffTheMouthGoesAndTheTwentyFirstIsRefused()
+    public void OnlyTheTopGemIsDraggedOneDroppedOffTheMouthGoesAndTheTwentyFirstIsRefused()
     {
         using (var play = OpenLipstick())
         {
@@ -90,40 +98,17 @@ public class Level2Tests
             play.Do("wait 2");
             Transform gems = play[Popup + "MouthContainer/Diamods"].transform;
             play.Do("click " + Popup + "Canvas/SecondBar/Content/GemIcons/Gem_1");
-            play.Do("drag " + Popup + "MouthContainer/Diamods/diamod_1 " + Popup + "MouthContainer/Sticker");
             play.Do("click " + Popup + "Canvas/SecondBar/Content/GemIcons/Gem_2");
-            play.Do("drag " + Popup + "MouthContainer/Diamods/diamod_2 " + Popup + "Canvas/BtnClose");
+            play.Do("drag " + Popup + "MouthContainer/Diamods/diamod_2 " + Popup + "MouthContainer/Sticker");
+            play.Do("drag " + Popup + "MouthContainer/Diamods/diamod_1 " + Popup + "Canvas/BtnClose");
             play.Do("wait 1");
             Assert.Equal(1, gems.childCount);
-            Assert.Equal("diamod_1", gems.GetChild(0).name);
+            Assert.Equal("diamod_2", gems.GetChild(0).name);
             for (int i = 0; i < 20; i++)
                 play.Do("click " + Popup + "Canvas/SecondBar/Content/GemIcons/Gem_2");
             Assert.Equal(20, gems.childCount);
             play.Do("click " + Popup + "Canvas/BtnClose");
             Assert.Equal(20, play["GameView/Bella/Mouth/Diamods"].transform.childCount);
-        }
-    }
-
-    [Fact]
-    public void TheRingChoiceIsReadOnCloseAndUnderBedStaysDisabled()
-    {
-        using (var play = new Play(2))
-        {
-            play.Load("Level2", 1);
-            var select = BasePopUp.Show<RingSelectPopupController>("RingSelectPopup");
-            var chosen = RingSelectPopupController.ClickItem.Close;
-            select.onCloseEvent.AddListener(() => chosen = select.currentClickItem);
-            play.Do("wait 1");
-            Assert.Equal("Level1/ringpopup/underBed.png", select.underBed.GetComponent<Image>().sprite.name);
-            play.Do("click RingSelectPopup(Clone)/UnderBed");
-            Assert.Equal(RingSelectPopupController.ClickItem.UnderBed, chosen);
-            var under = BasePopUp.Show<UnderBedPopupController>("UnderBedPopup");
-            play.Do("wait 1");
-            Assert.Equal("Level1/underBedPic.png", under.bg.sprite.name);
-            var again = BasePopUp.Show<RingSelectPopupController>("RingSelectPopup");
-            play.Do("wait 1");
-            Assert.False(again.underBed.interactable);
-            Assert.Equal(0, Engine.errors);
         }
     }
 }

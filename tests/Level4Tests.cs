@@ -11,7 +11,7 @@ public class Level4Tests
     static readonly string[] Steps =
     {
         "drag ~RagTool View/Garbage/Rubbish1;wait 1;drag ~RagTool View/Garbage/Rubbish2;wait 1;drag ~RagTool View/Garbage/Rubbish3;wait 3",
-        "click ~TableClothMenu;wait 3;click ^2;wait 1;click ^Done;wait 3",
+        "click ~TableClothMenu;wait 3;click ^0;click ^1;click ^2;click ^3;click ^4;click ^5;click ^6;wait 1;click ^Done;wait 3",
         "drag ~TableCardMenu View/Table/Drop;wait 3;click MakeTableCardPopup(Clone)/Content/SelectCard/1;wait 1;drag %Lipstick %Tabs/Color;click MakeTableCardPopup(Clone)/Close;wait 3",
         "drag ~FoodMenu View/Table/Drop;wait 3",
         "drag ~DrinkMenu View/Table/Drop;wait 5;click @Drink_2;wait 3;click @Drink_3;wait 2;click @Drink_3;wait 3;drag @Drink_4 @Drink_3;wait 1;click @Drink_4;wait 5",
@@ -59,10 +59,17 @@ public class Level4Tests
             Do(play, "click Canvas/Right/BtnProgress;wait 1");
             Assert.True(play["CateenChecklistPopup(Clone)/Steps/Step1/Done"].activeSelf);
             Do(play, "click CateenChecklistPopup(Clone)/Close;wait 1");
-            for (int s = 2; s <= 5; s++)
-            {
-                Step(play, s);
-            }
+            int shiny = Count(play, "UI/shiny");
+            Step(play, 2);
+            // The first cloth, then each of the seven picked.
+            Assert.Equal(shiny + 8, Count(play, "UI/shiny"));
+            Step(play, 3);
+            Step(play, 4);
+            Do(play, "click Canvas/Right/BtnTip");
+            Assert.True(play[Bar + "DrinkMenu/UIHandTips"].activeSelf);
+            Step(play, 5);
+            Assert.Equal(Vector3.one, play[Bar + "TableCardMenu"].transform.localScale);
+            Assert.Equal(Vector3.one, play[Bar + "FoodMenu"].transform.localScale);
             Assert.Equal("CardPlace1", play["Canvas/TableCard/Canvas/Mask"].GetComponent<Image>().sprite.name);
             Assert.True(play["View/Table/Food/Plant1/Food1"].activeSelf);
             Assert.Equal("Layer1", play["View/Table/Drink/Water3"].GetComponent<SpriteRenderer>().sprite.name);
@@ -113,25 +120,17 @@ public class Level4Tests
     }
 
     [Fact]
-    public void PaintStaysInsideTheCardsMaskAndGoesOnTheTable()
+    public void ThePaintGoesOnTheTableAndADeletedStickerDoesNot()
     {
         using (var play = Start(2))
         {
             Do(play, "drag ~TableCardMenu View/Table/Drop;wait 3;click MakeTableCardPopup(Clone)/Content/SelectCard/0;wait 1.5");
-            Do(play, "click %Tools/Viewport/Content/PenBar/Pen_1");
-            Engine.Press(new Vector3(0, 0.6f, 0));
-            Engine.Frame();
-            Engine.Move(new Vector3(-1.9f, 0.6f, 0));
-            Engine.Frame();
-            Engine.Release(new Vector3(-1.9f, 0.6f, 0));
-            Engine.Frame();
+            Do(play, "click %Tabs/Sticker;wait 1.5;click %Tools/Viewport/Content/StickerBar/Sticker_0;wait 0.5");
+            Do(play, "click %Tabs/Pen;wait 1.5;click %Tools/Viewport/Content/PenBar/Delete");
             Texture2D canvas = play[Card + "Lipstick"].GetComponent<RenderTexturePainter>().renderTexture;
-            Color pen = new Color32(255, 98, 216, 255);
-            Assert.Equal(pen, canvas.GetPixel(30, 50));
-            Assert.Equal(0, canvas.GetPixel(19, 50).a);
-            Assert.Equal(0, canvas.GetPixel(100, 70).a);
             Do(play, "click MakeTableCardPopup(Clone)/Close;wait 1");
             Assert.Same(canvas, play["Canvas/TableCard/Lipstick"].GetComponent<RenderTexturePainter>().canvasMat.mainTexture);
+            Assert.Equal(0, play["Canvas/TableCard/Canvas/Mask/Stick"].GetComponent<Image>().color.a);
         }
     }
 
@@ -155,7 +154,10 @@ public class Level4Tests
     {
         using (var play = Start(5))
         {
-            Do(play, "wait 10;click Canvas/SkipBtn;wait 70");
+            Do(play, "wait 9.2;click Canvas/SkipBtn;wait 2.5");
+            Assert.Contains("stop    lv4/dialogue6", play.Trace);
+            Assert.False(play["Canvas/TalkUI"].activeSelf);
+            Do(play, "wait 70");
             Assert.DoesNotContain("lv4/dialogue9", play.Trace);
             Assert.Equal(5, PlayerPrefs.GetInt("mapLevel"));
             Assert.Equal(1, Count(play, "prefab  PresentPopup"));

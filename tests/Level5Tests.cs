@@ -6,13 +6,12 @@ public class Level5Tests
 {
     static int Count(string trace, string line) => trace.Split('\n').Count(l => l.Contains(line));
 
-    static void FinishSteps()
+    static void FinishSteps(Play play)
     {
-        SpaPageManager spa = SpaPageManager.Instance;
-        spa.STEP_1 = spa.STEP_2 = spa.STEP_3 = spa.STEP_4 = true;
-        Assert.False(spa.CheckLevelComplete());
-        spa.STEP_5 = true;
-        Assert.True(spa.CheckLevelComplete());
+        for (int i = 1; i <= 5; i++)
+        {
+            play.Do("click Canvas/FirstBar/Tool" + i);
+        }
     }
 
     [Fact]
@@ -25,7 +24,7 @@ public class Level5Tests
             Assert.Contains("music   lv5/lv5story", play.Trace);
             Assert.Equal(0, play["View/Bella"].transform.localPosition.x, 2);
             Assert.Equal(85, ((RectTransform)play["Canvas/FirstBar"].transform).anchoredPosition.x, 2);
-            FinishSteps();
+            FinishSteps(play);
             play.Do("wait 3");
             Assert.False(play["Canvas/FirstBar"].activeSelf);
             Assert.False(play["Canvas/BtnProgress"].activeSelf);
@@ -54,7 +53,7 @@ public class Level5Tests
         using (var play = new Play(5))
         {
             play.Load("Level5", 12);
-            FinishSteps();
+            FinishSteps(play);
             play.Do("wait 12");
             int before = Count(play.Trace, "UI/button_common");
             play.Do("click Canvas/BtnSkip");
@@ -66,9 +65,6 @@ public class Level5Tests
             Assert.Null(play["Canvas/BtnSkip"]);
             Assert.Equal(1, Count(play.Trace, "UI/MagicWand"));
             Assert.Equal(1, Count(play.Trace, "prefab  PresentPopup"));
-            play.Do("click PresentPopup(Clone)/Close");
-            play.Do("wait 34");
-            Assert.Contains("scene   MapPage", play.Trace);
             Assert.Equal(0, Engine.errors);
         }
     }

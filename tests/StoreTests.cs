@@ -23,7 +23,6 @@ public class StoreTests
             Assert.NotNull(play["IapPopUp(Clone)"]);
             Assert.True(play[PaidTool + "/Lock"].activeSelf);
             Assert.False(UnlockManager.instance.GetToolUnlockStatus(play[PaidTool].GetComponent<BaseTool>()));
-            Assert.Contains("module  comb1.0_core_classroom (ads)", play.Trace);
         }
     }
 

@@ -52,11 +52,14 @@ public class StoryAndMapTests
             play.Do("click Map/Cloud");
             play.Do("wait 1");
             Assert.True(play["Map/Cloud"].transform.position.x > cloudX);
+            // A press on a node released over the cloud is no tap.
+            play.Do("drag Map/RoadLvs/L2 Map/Cloud");
             play.Do("click Map/RoadLvs/L3");
             play.Do("wait 3");
             Assert.Equal(3, UnlockManager.currentLv);
             Assert.Equal(3, PlayerPrefs.GetInt("currentLv"));
             Assert.Contains("scene   Level3", play.Trace);
+            Assert.Equal(0, Engine.errors);
         }
     }
 

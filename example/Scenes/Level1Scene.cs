@@ -113,14 +113,15 @@ public static class Level1Scene
 
         ui.secondBar = Kit.UI("SecondBar", left, -120, 0, 170, 720);
         Kit.UI("Content", Kit.UI("Viewport", Kit.UI("ScrollBar", ui.secondBar, 0, 0, 170, 720), 0, 0, 170, 720), 0, 0, 170, 720);
-        Kit.Btn("Back", ui.secondBar, 0, -340, ui.HideSecondBar);
         ui.secondBar.gameObject.SetActive(false);
 
+        // Back goes with the ring styles: the decorations end with their own Done.
         ui.ringStyleIcons = Panel("RingStyles", canvas);
         for (int i = 1; i <= 4; i++)
         {
             Icon("Style_" + i, ui.ringStyleIcons, 255 - 85 * i, view.ChangeRingStyle);
         }
+        Kit.Btn("Back", ui.ringStyleIcons, 0, -255, ui.HideSecondBar);
         ui.decorationIcons = Panel("Decorations", canvas);
         Icon("Color_0", ui.decorationIcons, 255, view.ChangeRingColor);
         Icon("Color_4", ui.decorationIcons, 170, view.ChangeRingColor);
@@ -130,18 +131,7 @@ public static class Level1Scene
         Icon("Small_1", ui.decorationIcons, -170, view.ChangeSmallDiamod);
         Kit.Btn("Done", ui.decorationIcons, 0, -255, manager.OnClickDone);
 
-        story.talkUIController = Kit.Add<TalkUIController>(Kit.UI("TalkUI", canvas));
-        foreach (string side in new[] { "Left", "Right" })
-        {
-            RectTransform bubble = Kit.UI(side, story.talkUIController.transform, side == "Left" ? -250 : 250, 150, 500, 200);
-            foreach (string part in new[] { "Text", "Icon", "Name" })
-            {
-                Kit.Img(part, bubble).raycastTarget = false;
-            }
-            bubble.gameObject.SetActive(false);
-        }
-        Kit.Btn("Next", story.talkUIController.transform, 500, -250, () => { }).gameObject.SetActive(false);
-        story.talkUIController.gameObject.SetActive(false);
+        story.talkUIController = Kit.TalkUI(canvas);
         story.btnSkip = Kit.Btn("BtnSkip", canvas, 560, -300, story.OnClickSkip).transform;
         story.btnSkip.localScale = Vector3.zero;
         story.btnSkip.gameObject.SetActive(false);

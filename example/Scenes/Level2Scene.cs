@@ -3,8 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The makeup level: the room with Bella, the makeup toolbar, the lipstick popup, and the ring popups
-/// of the story view.
+/// The makeup level: the room with Bella, the makeup toolbar and the lipstick popup.
 /// </summary>
 public static class Level2Scene
 {
@@ -12,8 +11,6 @@ public static class Level2Scene
     {
         Engine.RegisterScene("Level2", Build);
         Engine.RegisterPrefab("MakeupLisptickPopup", LisptickPopup);
-        Engine.RegisterPrefab("RingSelectPopup", RingSelect);
-        Engine.RegisterPrefab("UnderBedPopup", UnderBed);
     }
 
     static void Build()
@@ -52,6 +49,7 @@ public static class Level2Scene
         Kit.Img("Bg", ui.firstBar, 0, 0, 160, 720).raycastTarget = false;
         ToolIconButton lipstick = Kit.Add<ToolIconButton>(Kit.Img("Lipstick", ui.firstBar, 0, 200).transform);
         lipstick.onClick.AddListener(() => ui.ShowLisptickPopup(lipstick.transform));
+        Kit.StepIcons(manager, ui.firstBar, 2, () => manager.CheckLevelComplete());
     }
 
     static GameObject LisptickPopup()
@@ -107,29 +105,5 @@ public static class Level2Scene
             }
         }
         return bar;
-    }
-
-    static GameObject RingSelect()
-    {
-        RectTransform root = Kit.Canvas("RingSelectPopup");
-        Kit.Cover(root);
-        RingSelectPopupController popup = Kit.Add<RingSelectPopupController>(root);
-        popup.preloadPaths.AddRange(new[] { "comm/box/bg.png", "Level1/ringpopup/text.png", "Level1/ringpopup/ontableBtn.png", "Level1/ringpopup/underBed.png" });
-        popup.bg = Kit.Img("Bg", root, 0, 0, 900, 600);
-        popup.txt = Kit.Img("Txt", root, 0, 200, 600, 100);
-        popup.onTable = Kit.Btn("OnTable", root, -200, -100, popup.OnClickOnTable);
-        popup.underBed = Kit.Btn("UnderBed", root, 200, -100, popup.OnClickUnderBed);
-        return root.gameObject;
-    }
-
-    static GameObject UnderBed()
-    {
-        RectTransform root = Kit.Canvas("UnderBedPopup");
-        Kit.Cover(root);
-        UnderBedPopupController popup = Kit.Add<UnderBedPopupController>(root);
-        popup.preloadPaths.Add("Level1/underBedPic.png");
-        popup.bg = Kit.Img("Bg", root, 0, 0, 900, 600);
-        Kit.Btn("Close", root, 400, 250, popup.Close);
-        return root.gameObject;
     }
 }

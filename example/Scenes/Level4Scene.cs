@@ -137,28 +137,18 @@ public static class Level4Scene
         }
         ui.tableCard.gameObject.SetActive(false);
 
-        // The tablecloth panel of the second bar: cloth buttons "0".."6" and the done button.
+        // The tablecloth panel of the second bar: cloth buttons "0".."6" and the done button, below
+        // the home button.
         ui.TableCloth = Kit.UI("TableClothBar", canvas, 2000, 2000, 150, 700);
         for (int i = 0; i < 7; i++)
         {
-            GameObject button = Kit.Img("" + i, ui.TableCloth, 0, 270 - i * 80, 70, 70).gameObject;
+            GameObject button = Kit.Img("" + i, ui.TableCloth, 0, 200 - i * 70, 70, 70).gameObject;
             Kit.Add<ToolIconButton>(button.transform).onClick.AddListener(() => view.OnClickTableCloth(button));
         }
-        Kit.Btn("Done", ui.TableCloth, 0, -300, view.OnClickCompleteTableCloth);
+        Kit.Btn("Done", ui.TableCloth, 0, -310, view.OnClickCompleteTableCloth);
         ui.TableCloth.gameObject.SetActive(false);
 
-        RectTransform talk = Kit.UI("TalkUI", canvas);
-        manager.TalkUI = Kit.Add<TalkUIController>(talk);
-        foreach (string side in new[] { "Left", "Right" })
-        {
-            RectTransform bubble = Kit.UI(side, talk, side == "Left" ? -300 : 300, -200, 500, 150);
-            Kit.Img("Text", bubble, 0, 0, 400, 120);
-            Kit.Img("Icon", bubble, side == "Left" ? -220 : 220, 0);
-            Kit.Img("Name", bubble, 0, 90, 150, 40);
-            bubble.gameObject.SetActive(false);
-        }
-        Kit.Add<Button>(Kit.Img("Next", talk, 0, -320).transform).gameObject.SetActive(false);
-        talk.gameObject.SetActive(false);
+        manager.TalkUI = Kit.TalkUI(canvas);
         manager.SkipBtn = Kit.Btn("SkipBtn", canvas, 560, 300, manager.OnClickSkipStory).gameObject;
         manager.SkipBtn.SetActive(false);
     }

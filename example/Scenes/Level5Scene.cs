@@ -45,15 +45,9 @@ public static class Level5Scene
         ui.firstBar = Kit.UI("FirstBar", canvas, -90, 0, 160, 600);
         ui.firstBar.gameObject.SetActive(false);
         Kit.Img("Bg", ui.firstBar, 0, 0, 160, 600).raycastTarget = false;
-        // The level's own tools are not among the scripts: each icon stands for one and finishes its step.
-        for (int i = 1; i <= 5; i++)
-        {
-            int step = i;
-            ToolIconButton tool = Kit.Add<ToolIconButton>(Kit.Img("Tool" + i, ui.firstBar, 0, 300 - i * 100).transform);
-            tool.onClick.AddListener(() => FinishStep(manager, step));
-        }
+        Kit.StepIcons(manager, ui.firstBar, 1, () => manager.CheckLevelComplete());
 
-        story.talkUIController = TalkUI(canvas);
+        story.talkUIController = Kit.TalkUI(canvas);
         story.btnSkip = Kit.Btn("BtnSkip", canvas, 560, -300, story.OnClickSkip).transform;
         story.btnSkip.localScale = Vector3.zero;
 
@@ -62,35 +56,5 @@ public static class Level5Scene
         nextBg.color = new Color(0, 0, 0, 0);
         Kit.Txt("Text", manager.nextStory);
         manager.nextStory.gameObject.SetActive(false);
-    }
-
-    static void FinishStep(SpaPageManager manager, int step)
-    {
-        switch (step)
-        {
-            case 1: manager.STEP_1 = true; break;
-            case 2: manager.STEP_2 = true; break;
-            case 3: manager.STEP_3 = true; break;
-            case 4: manager.STEP_4 = true; break;
-            default: manager.STEP_5 = true; break;
-        }
-        manager.CheckLevelComplete();
-    }
-
-    static TalkUIController TalkUI(Transform canvas)
-    {
-        RectTransform talk = Kit.UI("TalkUI", canvas);
-        foreach (string side in new[] { "Left", "Right" })
-        {
-            Image bubble = Kit.Img(side, talk, side == "Left" ? -300 : 300, 150, 400, 200);
-            bubble.raycastTarget = false;
-            Kit.Img("Text", bubble.transform).raycastTarget = false;
-            Kit.Img("Icon", bubble.transform, -150, 0).raycastTarget = false;
-            Kit.Img("Name", bubble.transform, -150, -80).raycastTarget = false;
-            bubble.gameObject.SetActive(false);
-        }
-        Kit.Add<Button>(Kit.Img("Next", talk, 560, -150).transform).gameObject.SetActive(false);
-        talk.gameObject.SetActive(false);
-        return Kit.Add<TalkUIController>(talk);
     }
 }
