@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -66,7 +65,12 @@ public class TalkUIController : MonoBehaviour
         {
             StopCoroutine(m_Loading);
         }
-        m_Loading = StartCoroutine(LoadPicture(bubble.Find("Text").GetComponent<Image>(), picture));
+        Image text = bubble.Find("Text").GetComponent<Image>();
+        m_Loading = StartCoroutine(BaseView.LoadSprite(picture, sprite =>
+        {
+            text.sprite = sprite;
+            text.SetNativeSize();
+        }));
 
         StopSound();
         if (!string.IsNullOrEmpty(voice))
@@ -74,19 +78,6 @@ public class TalkUIController : MonoBehaviour
             m_Voice = voice;
             AudioManager.Instance.PlayMusic(voice);
         }
-    }
-
-    IEnumerator LoadPicture(Image image, string picture)
-    {
-        WWW www = new WWW(FileUtil.streamingAssetPath + picture);
-        yield return www;
-        if (string.IsNullOrEmpty(www.error))
-        {
-            Texture2D tex = www.texture;
-            image.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
-            image.SetNativeSize();
-        }
-        www.Dispose();
     }
 
     public void Hide()
