@@ -230,7 +230,7 @@ namespace UnityEngine
 
     public static class LayerMask
     {
-        static readonly string[] s_Layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public static int NameToLayer(string layerName) => Array.IndexOf(s_Layers, layerName);
+        static readonly string[] m_Layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        public static int NameToLayer(string layerName) => Array.IndexOf(m_Layers, layerName);
     }
 }

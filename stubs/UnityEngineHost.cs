@@ -316,8 +316,8 @@ namespace UnityEngine
 
         // ---------- pointer ----------
 
-        static PointerEventData s_Pointer;
-        static bool s_Dragging;
+        static PointerEventData m_Pointer;
+        static bool m_Dragging;
 
         /// <summary>A press on an object and a release on it, one frame each.</summary>
         public static void Click(GameObject target)
@@ -348,35 +348,35 @@ namespace UnityEngine
         {
             Input.Set(p, true);
             GameObject hit = Raycast(p);
-            s_Pointer = new PointerEventData { position = p, pointerPress = hit, pointerDrag = Handler<IDragHandler>(hit) };
-            s_Dragging = false;
+            m_Pointer = new PointerEventData { position = p, pointerPress = hit, pointerDrag = Handler<IDragHandler>(hit) };
+            m_Dragging = false;
         }
 
         public static void Move(Vector3 p)
         {
             Input.Set(p, true);
-            s_Pointer.position = p;
-            if (!s_Pointer.pointerDrag) return;
-            if (!s_Dragging)
+            m_Pointer.position = p;
+            if (!m_Pointer.pointerDrag) return;
+            if (!m_Dragging)
             {
-                s_Dragging = true;
-                Execute<IBeginDragHandler>(s_Pointer.pointerDrag, h => h.OnBeginDrag(s_Pointer));
+                m_Dragging = true;
+                Execute<IBeginDragHandler>(m_Pointer.pointerDrag, h => h.OnBeginDrag(m_Pointer));
             }
-            if (s_Pointer.pointerDrag) Execute<IDragHandler>(s_Pointer.pointerDrag, h => h.OnDrag(s_Pointer));
+            if (m_Pointer.pointerDrag) Execute<IDragHandler>(m_Pointer.pointerDrag, h => h.OnDrag(m_Pointer));
         }
 
         public static void Release(Vector3 p)
         {
             Input.Set(p, false);
-            s_Pointer.position = p;
-            if (s_Dragging)
+            m_Pointer.position = p;
+            if (m_Dragging)
             {
-                if (s_Pointer.pointerDrag) Execute<IEndDragHandler>(s_Pointer.pointerDrag, h => h.OnEndDrag(s_Pointer));
+                if (m_Pointer.pointerDrag) Execute<IEndDragHandler>(m_Pointer.pointerDrag, h => h.OnEndDrag(m_Pointer));
             }
             else
             {
-                GameObject click = Handler<IPointerClickHandler>(s_Pointer.pointerPress);
-                if (click && click == Handler<IPointerClickHandler>(Raycast(p))) Execute<IPointerClickHandler>(click, h => h.OnPointerClick(s_Pointer));
+                GameObject click = Handler<IPointerClickHandler>(m_Pointer.pointerPress);
+                if (click && click == Handler<IPointerClickHandler>(Raycast(p))) Execute<IPointerClickHandler>(click, h => h.OnPointerClick(m_Pointer));
             }
         }
 
@@ -426,28 +426,28 @@ namespace UnityEngine
 
     public static class Input
     {
-        static Vector3 s_Position;
-        static bool s_Held;
-        static int s_DownFrame = -1, s_UpFrame = -1;
+        static Vector3 m_Position;
+        static bool m_Held;
+        static int m_DownFrame = -1, m_UpFrame = -1;
 
         internal static void Set(Vector3 p, bool held)
         {
-            s_Position = p;
-            if (held && !s_Held) s_DownFrame = Time.frameCount + 1;
-            if (!held && s_Held) s_UpFrame = Time.frameCount + 1;
-            s_Held = held;
+            m_Position = p;
+            if (held && !m_Held) m_DownFrame = Time.frameCount + 1;
+            if (!held && m_Held) m_UpFrame = Time.frameCount + 1;
+            m_Held = held;
         }
 
         internal static void Reset()
         {
-            s_Held = false;
-            s_DownFrame = s_UpFrame = -1;
+            m_Held = false;
+            m_DownFrame = m_UpFrame = -1;
         }
 
-        public static Vector3 mousePosition => s_Position;
-        public static bool GetMouseButton(int button) => button == 0 && s_Held;
-        public static bool GetMouseButtonDown(int button) => button == 0 && s_DownFrame == Time.frameCount;
-        public static bool GetMouseButtonUp(int button) => button == 0 && s_UpFrame == Time.frameCount;
+        public static Vector3 mousePosition => m_Position;
+        public static bool GetMouseButton(int button) => button == 0 && m_Held;
+        public static bool GetMouseButtonDown(int button) => button == 0 && m_DownFrame == Time.frameCount;
+        public static bool GetMouseButtonUp(int button) => button == 0 && m_UpFrame == Time.frameCount;
     }
 
     public static class Debug
@@ -474,7 +474,7 @@ namespace UnityEngine
 
     public static class Resources
     {
-        static readonly Dictionary<string, AudioClip> s_Clips = new Dictionary<string, AudioClip>();
+        static readonly Dictionary<string, AudioClip> m_Clips = new Dictionary<string, AudioClip>();
 
         public static T Load<T>(string path) where T : Object
         {
@@ -486,27 +486,27 @@ namespace UnityEngine
 
         static AudioClip LoadClip(string path)
         {
-            if (s_Clips.TryGetValue(path, out AudioClip clip)) return clip;
+            if (m_Clips.TryGetValue(path, out AudioClip clip)) return clip;
             string dir = Path.Combine(Application.dataPath, "Resources", Path.GetDirectoryName(path) ?? "");
             string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
-            return s_Clips[path] = file == null ? null : new AudioClip(path, File.ReadAllBytes(file));
+            return m_Clips[path] = file == null ? null : new AudioClip(path, File.ReadAllBytes(file));
         }
     }
 
     /// <summary>Kept in a file under Application.persistentDataPath.</summary>
     public static class PlayerPrefs
     {
-        static Dictionary<string, string> s_Values;
+        static Dictionary<string, string> m_Values;
         static string File => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
 
         internal static void Load()
         {
-            s_Values = new Dictionary<string, string>();
+            m_Values = new Dictionary<string, string>();
             if (!System.IO.File.Exists(File)) return;
             foreach (string line in System.IO.File.ReadAllLines(File))
             {
                 int i = line.IndexOf('=');
-                if (i > 0) s_Values[line.Substring(0, i)] = line.Substring(i + 1);
+                if (i > 0) m_Values[line.Substring(0, i)] = line.Substring(i + 1);
             }
         }
 
@@ -514,8 +514,8 @@ namespace UnityEngine
         {
             get
             {
-                if (s_Values == null) Load();
-                return s_Values;
+                if (m_Values == null) Load();
+                return m_Values;
             }
         }
 
