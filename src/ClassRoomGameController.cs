@@ -381,8 +381,9 @@ public class ClassRoomGameController : BaseView
     public IEnumerator PlayPlaneFlyAnim(CollisionTriggerTool tool)
     {
         m_AnimatorPlane.gameObject.SetActive(true);
-        // Caches the texture before replacing it so OnDisable can restore it.
-        CachePlane = Plane.mainTexture;
+        // Caches the original texture before the first replacement so OnDisable can restore it.
+        if (!CachePlane)
+            CachePlane = Plane.mainTexture;
         Plane.mainTexture = loadedTexture2D["Level3/skeleton.png"];
         m_AnimatorPlane.Play("animation");
         AudioManager.Instance.PlayMusic("lv3/Paper_Flip_03", 1f, true, true);

@@ -108,7 +108,7 @@ public class MakeUpDrinkPopup : BasePopUp
         DropWaterAnimNode.DOScaleY(0, 0.1f);
         DropWaterAnimNode.DOLocalMoveY(-120, 0.1f).OnComplete(() =>
         {
-            DropWaterAnimNode.gameObject.SetActive(true);
+            DropWaterAnimNode.gameObject.SetActive(false);
             // The third layer starts the straw and completion; WaterIndex still increases to 3,
             // which blocks further pours.
             if (WaterIndex == 2)

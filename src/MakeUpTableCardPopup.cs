@@ -206,7 +206,7 @@ public class MakeUpTableCardPopup : BasePopUp
 		lisptickPaint.maskTexture = CardTexture[SelectIndex];
 		Card.color = new Color32(255, 255, 255, 255);
 		Stick.color = new Color32(255, 255, 255, 0);
-		CardColor.color = new Color(255, 255, 255, 0);
+		CardColor.color = new Color32(255, 255, 255, 0);
 	}
 
 	public void ChangeLipstick(GameObject go)
@@ -225,11 +225,14 @@ public class MakeUpTableCardPopup : BasePopUp
 		{
 			if (Stick.sprite != null)
 			{
-				// Each load replaces the previous sprite, which is created at runtime, so it is
-				// destroyed first instead of being leaked.
+				// Each load replaces the previous sprite and its texture, which are created at
+				// runtime, so they are destroyed first instead of being leaked.
+				DestroyImmediate(Stick.sprite.texture);
 				DestroyImmediate(Stick.sprite);
 			}
-			Sprite sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f), 100f);
+			// Each read of www.texture makes a new texture, so it is read once.
+			Texture2D texture = www.texture;
+			Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f);
 			Stick.sprite = sprite;
 			www.Dispose();
 

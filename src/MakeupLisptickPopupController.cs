@@ -235,7 +235,7 @@ public class MakeupLisptickPopupController : BasePopUp
                     // Off the mouth the scale wobbles by up to 0.1 per frame as a signal that the
                     // drop will be lost.
                     float temp2 = Mathf.Sin(Time.frameCount) * 0.1f;
-                    drager.transform.localScale += new Vector3(temp2, temp2, 1);
+                    drager.transform.localScale += new Vector3(temp2, temp2, 0);
                 }
                 else
                 {

@@ -149,11 +149,14 @@ public class SchoolCanteenViewController : BaseView
         {
             if (transform.Find("Table/TableCloth").GetComponent<SpriteRenderer>().sprite != null)
             {
-                // The previous sprite was built at runtime by this coroutine, so it is destroyed
-                // before replacement to avoid piling up sprites.
+                // The previous sprite and its texture were built at runtime by this coroutine, so
+                // they are destroyed before replacement to avoid piling them up.
+                DestroyImmediate(transform.Find("Table/TableCloth").GetComponent<SpriteRenderer>().sprite.texture);
                 DestroyImmediate(transform.Find("Table/TableCloth").GetComponent<SpriteRenderer>().sprite);
             }
-            Sprite map = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f), 100);
+            // Each read of www.texture makes a new texture, so it is read once.
+            Texture2D texture = www.texture;
+            Sprite map = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100);
             transform.Find("Table/TableCloth").GetComponent<SpriteRenderer>().sprite = map;
             www.Dispose();
             SchoolCanteenPageManager.Instance.PlayParticuler(0, SchoolCanteenPageManager.Instance.quanpingsmallParticle, new Vector3(-0.7f, -1.6f, 0));

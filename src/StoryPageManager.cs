@@ -68,8 +68,8 @@ public class StoryPageManager : GamePageManager
         //更换第一张图片
         WWW www = new WWW(FileUtil.streamingAssetPath + "StoryPage/OP1.png");
         yield return www;
-        // This is the first loaded page texture. From here on m_currTex always holds the single
-        // live one.
+        // This is the first loaded page texture. From here on m_currTex always holds the current
+        // page's one.
         m_currTex = www.textureNonReadable;
         page1Mat.mainTexture = m_currTex;
         www.Dispose();
@@ -124,7 +124,7 @@ public class StoryPageManager : GamePageManager
 
     private void HideSkipAndText()
     {
-        btnSkip.DOKill(false);
+        btnSkip.transform.DOKill(false);
         btnSkip.transform.localScale = Vector3.zero;
         btnSkip.gameObject.SetActive(false);
 
@@ -148,12 +148,9 @@ public class StoryPageManager : GamePageManager
             WWW www = new WWW(FileUtil.streamingAssetPath + "StoryPage/OP2.png");
             yield return www;
 
-            // The previous page texture is destroyed before being replaced, so only one page
-            // texture is alive at a time.
-            if (m_currTex)
-            {
-                DestroyImmediate(m_currTex);
-            }
+            // The previous page texture is destroyed once its page has slid out, so it still
+            // renders during the slide.
+            Texture page1Tex = m_currTex;
 
             m_currTex = www.textureNonReadable;
             page2Mat.mainTexture = m_currTex;
@@ -170,6 +167,10 @@ public class StoryPageManager : GamePageManager
                     // Page 1 is removed only after it has slid off screen; the check covers it
                     // already being destroyed.
                     DestroyImmediate(page1.gameObject);
+                }
+                if (page1Tex)
+                {
+                    DestroyImmediate(page1Tex);
                 }
             });
 
@@ -213,10 +214,7 @@ public class StoryPageManager : GamePageManager
             WWW www = new WWW(FileUtil.streamingAssetPath + "StoryPage/OP3.png");
             yield return www;
 
-            if (m_currTex)
-            {
-                DestroyImmediate(m_currTex);
-            }
+            Texture page2Tex = m_currTex;
 
             m_currTex = www.textureNonReadable;
             page3Mat.mainTexture = m_currTex;
@@ -240,6 +238,10 @@ public class StoryPageManager : GamePageManager
                 if (page2)
                 {
                     DestroyImmediate(page2.gameObject);
+                }
+                if (page2Tex)
+                {
+                    DestroyImmediate(page2Tex);
                 }
             });
 

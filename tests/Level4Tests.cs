@@ -95,8 +95,11 @@ public class Level4Tests
             Assert.False(play["View/Table/TableCloth"].activeSelf);
             Do(play, "drag ~RagTool View/Garbage/Rubbish3;wait 3");
             Assert.True(SchoolCanteenPageManager.Instance.STEP_1);
-            Do(play, "click ~TableClothMenu");
+            Do(play, "click ~TableClothMenu;wait 3");
             Assert.True(play["View/Table/TableCloth"].activeSelf);
+            Texture2D cloth = play["View/Table/TableCloth"].GetComponent<SpriteRenderer>().sprite.texture;
+            Do(play, "click ^0;wait 1");
+            Assert.False(cloth);
         }
     }
 
@@ -125,7 +128,10 @@ public class Level4Tests
         using (var play = Start(2))
         {
             Do(play, "drag ~TableCardMenu View/Table/Drop;wait 3;click MakeTableCardPopup(Clone)/Content/SelectCard/0;wait 1.5");
-            Do(play, "click %Tabs/Sticker;wait 1.5;click %Tools/Viewport/Content/StickerBar/Sticker_0;wait 0.5");
+            Do(play, "click %Tabs/Sticker;wait 1.5;click %Tools/Viewport/Content/StickerBar/Sticker_1;wait 0.5");
+            Texture2D sticker = play[Card + "Canvas/Mask/Stick"].GetComponent<Image>().sprite.texture;
+            Do(play, "click %Tools/Viewport/Content/StickerBar/Sticker_0;wait 0.5");
+            Assert.False(sticker);
             Do(play, "click %Tabs/Pen;wait 1.5;click %Tools/Viewport/Content/PenBar/Delete");
             Texture2D canvas = play[Card + "Lipstick"].GetComponent<RenderTexturePainter>().renderTexture;
             Do(play, "click MakeTableCardPopup(Clone)/Close;wait 1");

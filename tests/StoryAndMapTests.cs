@@ -26,7 +26,12 @@ public class StoryAndMapTests
             play.Do("click Canvas/BtnSkip");
             play.Do("wait 0.7");
             Assert.Contains("Story/story2", play.Trace);
+            // Page 1 keeps its picture while it slides out, and lets it go once gone.
+            Material page1 = play["StoryPage"].GetComponent<StoryPageManager>().page1Mat;
+            Texture page1Picture = page1.mainTexture;
+            Assert.True(page1Picture);
             play.Do("wait 1");
+            Assert.False(page1Picture);
             play.Do("click Canvas/BtnSkip");
             play.Do("wait 1");
             Assert.Contains("Story/story3", play.Trace);
