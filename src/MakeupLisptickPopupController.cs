@@ -232,10 +232,10 @@ public class MakeupLisptickPopupController : BasePopUp
                 Collider2D[] results = Physics2D.OverlapPointAll(obj.transform.position, 1 << LayerMask.NameToLayer("UI"));
                 if (results == null || results.Length == 0)
                 {
-                    // Off the mouth the scale wobbles by up to 0.1 per frame as a signal that the
-                    // drop will be lost.
+                    // Off the mouth the scale wobbles by up to 0.1 around its dragged size as a
+                    // signal that the drop will be lost.
                     float temp2 = Mathf.Sin(Time.frameCount) * 0.1f;
-                    drager.transform.localScale += new Vector3(temp2, temp2, 0);
+                    drager.transform.localScale = Vector3.one * 0.5f + new Vector3(temp2, temp2, 0);
                 }
                 else
                 {
