@@ -159,7 +159,7 @@ public class ClassRoomGameController : BaseView
         Transform col = tool.currentCollider.transform;
         // Reads the last character of the collider name as a digit, so rubbish objects must end in
         // 1-9; e.g. "Rubbish2" gives index 2 and particle position RubishPaticlePos[1].
-        int rubishIndex = int.Parse(col.name.ToCharArray()[col.name.Length - 1].ToString());
+        int rubishIndex = int.Parse(col.name[col.name.Length - 1].ToString());
         Transform target = tool.drager.dragTarget;
         target.GetComponentInChildren<ParticleSystem>().Play();
 
@@ -231,16 +231,16 @@ public class ClassRoomGameController : BaseView
 
     public void StartDragDeskObject(CollisionTriggerTool tool)
     {
-        // Picks the first object still in state 0, so objects are offered in list order.
+        // Picks the first object still in STATE_WAIT_DRAG, so objects are offered in list order.
         for (var i = 0; i < m_ObjectOnDesk.Count; i++)
         {
             var item = m_ObjectOnDesk[i];
-            if (item.m_State == 0)
+            if (item.m_State == ObjectOnDesk.STATE_WAIT_DRAG)
             {
                 item.m_Root.SetParent(tool.drager.dragTarget);
                 // Offsets and scales the item to sit in the hand; the values assume the drag
                 // target's local units.
-                item.m_Root.localPosition = Vector3.zero + new Vector3(40, 0, 0);
+                item.m_Root.localPosition = new Vector3(40, 0, 0);
                 item.m_Root.localScale = Vector3.one * 70;
                 tool.drager.dragTarget.gameObject.GetComponent<Animation>().enabled = true;
                 ClassRoomPageManager.Instance.m_UiController.BaghandTips.SetActive(true);
@@ -275,13 +275,13 @@ public class ClassRoomGameController : BaseView
         if (tool.drager == null) { return; }
         tool.drager.dragTarget.gameObject.GetComponent<Animation>().enabled = false;
         ClassRoomPageManager.Instance.m_UiController.BaghandTips.SetActive(false);
-        tool.drager.dragTarget.localScale = Vector3.one * 1f;
+        tool.drager.dragTarget.localScale = Vector3.one;
     }
 
     public void EndDragDeskObject(UGUIDrag drag)
     {
         var item = drag.dragTarget.Find("Item").GetComponent<ObjectOnDesk>();
-        if (item != null && item.m_State == 0)
+        if (item != null && item.m_State == ObjectOnDesk.STATE_WAIT_DRAG)
         {
             item.m_Root.SetParent(m_Desk);
             // Parks an undelivered item off to the side on the desk.
@@ -297,7 +297,7 @@ public class ClassRoomGameController : BaseView
         {
             tool.HideDraggingTip();
             item.m_Root.SetParent(m_Desk);
-            item.SetState(1);
+            item.SetState(ObjectOnDesk.STATE_PLACED);
         }
         // Counted on every hover, including when the dragged target has no ObjectOnDesk.
         m_DragObjectOnDeskProgress++;
