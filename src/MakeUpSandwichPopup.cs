@@ -53,7 +53,7 @@ public class MakeUpSandwichPopup : BasePopUp
 		{
 			FoodPlate[i % 3].sprite = FoodIcons[i];
 			FoodPlate[i % 3].SetNativeSize();
-			FoodPlate[i % 3].gameObject.name = i + string.Empty;
+			FoodPlate[i % 3].gameObject.name = i.ToString();
 			FoodPlate[i % 3].gameObject.SetActive(true);
 		}
 		// Only the first plate of a batch is left draggable. The other two are marked selected,

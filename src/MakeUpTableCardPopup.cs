@@ -106,7 +106,7 @@ public class MakeUpTableCardPopup : BasePopUp
 		StickMask.sprite = Card.sprite;
 		StickMask.SetNativeSize();
 		// Per-card overlay children are named "1" to N, which is SelectIndex plus one.
-		StickMask.transform.Find(string.Empty + (SelectIndex + 1)).gameObject.SetActive(true);
+		StickMask.transform.Find((SelectIndex + 1).ToString()).gameObject.SetActive(true);
 		ShowSecondBar(lisptickIcon);
 	}
 
@@ -182,7 +182,7 @@ public class MakeUpTableCardPopup : BasePopUp
 		CardColor.color = PaintColor[int.Parse(colorIndex)];
 		// Card index 3 also has an overlay that is tinted with the card colour.
 		if (SelectIndex == 3)
-			StickMask.transform.Find(string.Empty + (SelectIndex + 1)).GetComponent<Image>().color = PaintColor[int.Parse(colorIndex)];
+			StickMask.transform.Find((SelectIndex + 1).ToString()).GetComponent<Image>().color = PaintColor[int.Parse(colorIndex)];
 	}
 
 	public void OnClickPaitColor(GameObject obj)

@@ -74,7 +74,7 @@ public class MakeupLisptickPopupController : BasePopUp
         lisptickPaint.paintType = RenderTexturePainter.PaintType.DrawColorfulLine;
         lisptickPaint.Init();
         mouthlight.material.SetTexture("_MaskTex", lisptickPaint.renderTexture);
-        lisptickPaint.canvasMat.SetFloat("_BlendSrc", 1);
+        lisptickPaint.canvasMat.SetFloat("_BlendSrc", (float)UnityEngine.Rendering.BlendMode.One);
         head.sprite = loadedSprite["Level2/mouthpopup/mousewindow.png"];
         mouthlight.sprite = checkViewLoaded.loadedSprite["Level2/mouthpopup/mousecolorshadow.png"];
         GamePageManager.gamePageInstance.ResetSoundRandCount();

@@ -225,7 +225,7 @@ public class SchoolCanteenUIController : MonoBehaviour {
 		// lines up with the new shape.
 		paint.RefreshRenderTexture ((int) image.rectTransform.sizeDelta.x, (int) image.rectTransform.sizeDelta.y);
 		paint.canvasMat.mainTexture = lipstickCanvas.canvasMat.mainTexture;
-		paint.canvasMat.SetFloat ("_BlendSrc", 1);
+		paint.canvasMat.SetFloat ("_BlendSrc", (float) UnityEngine.Rendering.BlendMode.One);
 		paint.maskTexture = lipstickCanvas.maskTexture;
 
 		Image maskImage = tableCard.Find ("Canvas/Mask").GetComponent<Image> ();
@@ -339,9 +339,9 @@ public class SchoolCanteenUIController : MonoBehaviour {
 		AudioManager.Instance.PlaySoundEffect ("UI/RopeSwing");
 		btnStore.DOAnchorPosY (-60, 0.2f).SetEase (Ease.OutBack);
 		btnHome.DOAnchorPosY (-60, 0.2f).SetEase (Ease.OutBack).SetDelay (0.1f);
-		btnMoregame.DOAnchorPosY (-170, 0.2f).SetEase (Ease.OutBack).SetDelay (2 * 0.1f);
+		btnMoregame.DOAnchorPosY (-170, 0.2f).SetEase (Ease.OutBack).SetDelay (0.2f);
 		AudioManager.Instance.PlaySoundEffect ("UI/RopeSwing", 1, 0.2f);
-		btnProgress.DOAnchorPosX (-88, 0.2f).SetEase (Ease.OutBack).SetDelay (5 * 0.1f);
+		btnProgress.DOAnchorPosX (-88, 0.2f).SetEase (Ease.OutBack).SetDelay (0.5f);
 		AudioManager.Instance.PlaySoundEffect ("UI/RopeSwing", 1, 0.5f);
 	}
 

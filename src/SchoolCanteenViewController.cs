@@ -89,7 +89,7 @@ public class SchoolCanteenViewController : BaseView
         Transform obj = collision.currentCollider.transform;
         // The last character of the collider's name is taken as a 1-based index, e.g. "Rubbish2"
         // gives 2 and tip slot 1; names must end in a single digit 1 to 9.
-        var index = int.Parse(obj.name[(obj.name.Length - 1)] + string.Empty);
+        var index = int.Parse(obj.name[obj.name.Length - 1].ToString());
         // A null tip marks this piece as already collected, so a repeat trigger does nothing.
         if (collision.draggingTips[index - 1] == null)
         {
@@ -129,7 +129,7 @@ public class SchoolCanteenViewController : BaseView
         {
             if (!SchoolCanteenPageManager.Instance.STEP_2)
             {
-                StartCoroutine(LoadTableCloth("Level4/TableCloth/" + "tablecloth_" + 7 + ".png"));
+                StartCoroutine(LoadTableCloth("Level4/TableCloth/tablecloth_7.png"));
                 SchoolCanteenPageManager.Instance.PlayParticuler(0, SchoolCanteenPageManager.Instance.quanpingParticle, new Vector3(-0.7f, -1.6f, 0));
                 AudioManager.Instance.PlaySoundEffect("UI/magic");
             }
@@ -139,7 +139,7 @@ public class SchoolCanteenViewController : BaseView
         // Button names are 0-based numbers while cloth files start at 1, so button "0" loads
         // tablecloth_1.png.
         var index = int.Parse(obj.name) + 1;
-        StartCoroutine(LoadTableCloth("Level4/TableCloth/" + "tablecloth_" + index + ".png"));
+        StartCoroutine(LoadTableCloth("Level4/TableCloth/tablecloth_" + index + ".png"));
     }
     IEnumerator LoadTableCloth(string name)
     {
