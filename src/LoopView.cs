@@ -36,17 +36,17 @@ public class LoopView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         {
             return;
         }
-        Transform temp = Content.GetChild(0);
+        Transform first = Content.GetChild(0);
         // Offset of the first child from the nearest item boundary, minus the spacing.
-        float tempx = Mathf.Abs(temp.localPosition.x) % ItemWidth - ItemSpace;
+        float offset = Mathf.Abs(first.localPosition.x) % ItemWidth - ItemSpace;
 
-        if(tempx > ItemWidth/2)
+        if(offset > ItemWidth/2)
         {
             // Past half an item the remaining distance is used. Only the sign is kept below; the
             // speed comes from FixMoveSpeed.
-            tempx = ItemWidth - tempx;
+            offset = ItemWidth - offset;
         }
-        fixDis = tempx;
+        fixDis = offset;
         if(Mathf.Abs(fixDis) > 0.1)
         {
             IsNeedFix = true;
@@ -58,16 +58,16 @@ public class LoopView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
 
     void CheckPos()
     {
-        Transform temp = Content.GetChild(0);
-        float tempx = Mathf.Abs(temp.localPosition.x) % ItemWidth - ItemSpace;
+        Transform first = Content.GetChild(0);
+        float offset = Mathf.Abs(first.localPosition.x) % ItemWidth - ItemSpace;
 
-        if (tempx > ItemWidth / 2)
+        if (offset > ItemWidth / 2)
         {
             // Unlike OnEndDrag this keeps the sign, so the snap goes back toward the nearer
             // boundary.
-            tempx = -(ItemWidth - tempx);
+            offset = -(ItemWidth - offset);
         }
-        fixDis = tempx;
+        fixDis = offset;
         if (Mathf.Abs(fixDis) > 0.1)
         {
             IsNeedFix = true;
@@ -153,11 +153,11 @@ public class LoopView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         DragStart = eventData.position;
     }
 
-    public void EnableItem(bool fag)
+    public void EnableItem(bool enable)
     {
         for(int i =0;i< Content.childCount; i++)
         {
-            Content.GetChild(i).GetComponentInChildren<ToolIconButton>().enabled = fag;
+            Content.GetChild(i).GetComponentInChildren<ToolIconButton>().enabled = enable;
         }
     }
 
@@ -197,10 +197,6 @@ public class LoopView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     IEnumerator PlayItemMoveDelay()
     {
         yield return new WaitForSeconds(1f);
-        Vector3 pos = Content.localPosition;
-
-        Content.localPosition = pos;
-
         // Intro nudge: swings the content to -550 and back to show it can scroll; items and tips
         // are enabled at the end.
         Content.DOLocalMoveX(-550, 1.5f).SetEase(Ease.OutBack);
@@ -239,7 +235,7 @@ public class LoopView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
             // Eases a total shift of one step; each frame moves the children by the change since
             // the last frame.
             currentValue = Mathf.SmoothDamp(currentValue, ItemWidth + ItemSpace, ref smoothVelocity, smoothTime);
-            float tem = (currentValue - lastValue)*MoveDirect;
+            float delta = (currentValue - lastValue)*MoveDirect;
             // Ends the move within 1 unit of a full step and re-enables items and dragging;
             // CheckPos then snaps off the remainder.
             if(Mathf.Abs(currentValue - ItemWidth  - ItemSpace) < 1)
@@ -255,7 +251,7 @@ public class LoopView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
             {
                 Transform child = Content.GetChild(i);
                 Vector3 pos = child.localPosition;
-                pos.x += tem;
+                pos.x += delta;
                 child.localPosition = pos;
             }
             lastValue = currentValue;

@@ -135,11 +135,11 @@ public class MakeupLisptickPopupController : BasePopUp
         // Only child 0 is moved out, so the content is expected to hold at most one bar at a time.
         if (secondContent.childCount != 0)
         {
-            RectTransform temp = secondContent.GetChild(0) as RectTransform;
-            temp.SetParent(transform);
+            RectTransform bar = secondContent.GetChild(0) as RectTransform;
+            bar.SetParent(transform);
             // Parked far off screen and hidden so it can be reparented and shown again later.
-            temp.anchoredPosition = new Vector2(2000, 2000);
-            temp.gameObject.SetActive(false);
+            bar.anchoredPosition = new Vector2(2000, 2000);
+            bar.gameObject.SetActive(false);
         }
     }
 
@@ -194,17 +194,17 @@ public class MakeupLisptickPopupController : BasePopUp
         if (content.childCount < 20)
         {
             Image image = go.transform.Find("Icon").GetComponent<Image>();
-            GameObject temp = new GameObject(image.sprite.name);
-            temp.transform.parent = content;
-            temp.transform.localPosition = new Vector3(0, 0.6f, 0);
-            temp.transform.localScale = Vector3.one * 0.3f;
-            SpriteRenderer sprite = temp.AddComponent<SpriteRenderer>();
+            GameObject gem = new GameObject(image.sprite.name);
+            gem.transform.parent = content;
+            gem.transform.localPosition = new Vector3(0, 0.6f, 0);
+            gem.transform.localScale = Vector3.one * 0.3f;
+            SpriteRenderer sprite = gem.AddComponent<SpriteRenderer>();
             sprite.sprite = image.sprite;
             sprite.sortingLayerName = "UI";
             sprite.sortingOrder = 5;
-            BoxCollider2D box = temp.AddComponent<BoxCollider2D>();
+            BoxCollider2D box = gem.AddComponent<BoxCollider2D>();
             box.isTrigger = true;
-            SpriteDrag drager = temp.AddComponent<SpriteDrag>();
+            SpriteDrag drager = gem.AddComponent<SpriteDrag>();
             drager.dragCheckUGUI = false;
             drager.dragOffsetZ = -1;
             drager.isDragOriginPoint = true;
@@ -217,13 +217,13 @@ public class MakeupLisptickPopupController : BasePopUp
                 Collider2D[] results = Physics2D.OverlapPointAll(obj.transform.position, 1 << LayerMask.NameToLayer("UI"));
                 if (results == null || results.Length == 0)
                 {
-                    Transform temp2 = obj.transform;
+                    Transform gemTransform = obj.transform;
                     // Removes the drag component first so the shrinking gem can no longer be
                     // grabbed, then deletes the object when the tween ends.
                     Destroy(obj);
-                    temp2.DOScale(Vector3.zero, 0.5f).SetEase(Ease.InBack).OnComplete(() =>
+                    gemTransform.DOScale(Vector3.zero, 0.5f).SetEase(Ease.InBack).OnComplete(() =>
                     {
-                        Destroy(temp2.gameObject);
+                        Destroy(gemTransform.gameObject);
                     });
                 }
             };
@@ -234,8 +234,8 @@ public class MakeupLisptickPopupController : BasePopUp
                 {
                     // Off the mouth the scale wobbles by up to 0.1 around its dragged size as a
                     // signal that the drop will be lost.
-                    float temp2 = Mathf.Sin(Time.frameCount) * 0.1f;
-                    drager.transform.localScale = Vector3.one * 0.5f + new Vector3(temp2, temp2, 0);
+                    float wobble = Mathf.Sin(Time.frameCount) * 0.1f;
+                    drager.transform.localScale = Vector3.one * 0.5f + new Vector3(wobble, wobble, 0);
                 }
                 else
                 {

@@ -38,16 +38,16 @@ public class MapUIController : MonoBehaviour
         int audio = PlayerPrefs.GetInt("audio", 1);
         // A stored value of 1 means sound on, while a toggle that is on means muted; the default
         // of 1 starts with sound on.
-        btnSound.GetComponent<Toggle>().isOn = audio == 0? true : false;
+        btnSound.isOn = audio == 0;
         // The listener is added after isOn is set, so the initial state neither plays the click
         // nor writes PlayerPrefs.
-        btnSound.GetComponent<Toggle>().onValueChanged.AddListener(OnAudioChange);
+        btnSound.onValueChanged.AddListener(OnAudioChange);
     }
 
     private void OnAudioChange(bool flag)
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
-        btnSound.GetComponent<Toggle>().isOn = flag;
+        btnSound.isOn = flag;
         PlayerPrefs.SetInt("audio", flag ? 0 : 1);
         // AudioListener.volume is global, so this mutes every sound in the game, not just music.
         AudioListener.volume = flag ? 0 : 1;

@@ -443,19 +443,19 @@ public class RingDesignViewController : BaseView
     /// </summary>
     public void OnTool6Hover(CollisionTriggerTool tool)
     {
-        SpriteRenderer drager = tool.currentCollider.GetComponent<SpriteRenderer>();
-        SpriteRenderer base_ = drager.transform.parent.GetComponent<SpriteRenderer>();
+        SpriteRenderer mark = tool.currentCollider.GetComponent<SpriteRenderer>();
+        SpriteRenderer markBase = mark.transform.parent.GetComponent<SpriteRenderer>();
 
-        Color red = drager.color;
-        red.a -= 0.02f;
-        drager.color = red;
-        base_.color = red;
-        if (red.a < 0.1f)
+        Color color = mark.color;
+        color.a -= 0.02f;
+        mark.color = color;
+        markBase.color = color;
+        if (color.a < 0.1f)
         {
-            RingDesignManager.Instance.togetherParticle.transform.position = drager.transform.position;
+            RingDesignManager.Instance.togetherParticle.transform.position = mark.transform.position;
             RingDesignManager.Instance.togetherParticle.Play();
             AudioManager.Instance.PlaySoundEffect("UI/shiny", 1f, 0f);
-            Destroy(base_.gameObject);
+            Destroy(markBase.gameObject);
             m_tool6Count++;
             // The fourth wiped mark arms step 3 for the next time the tool returns.
             if (m_tool6Count == 4)
@@ -486,17 +486,17 @@ public class RingDesignViewController : BaseView
     /// </summary>
     public void onTool4Hover(CollisionTriggerTool tool)
     {
-        SpriteRenderer drager = tool.currentCollider.GetComponent<SpriteRenderer>();
+        SpriteRenderer mark = tool.currentCollider.GetComponent<SpriteRenderer>();
 
-        Color red = drager.color;
-        red.a -= 0.015f;
-        drager.color = red;
-        if (red.a < 0.1f)
+        Color color = mark.color;
+        color.a -= 0.015f;
+        mark.color = color;
+        if (color.a < 0.1f)
         {
-            RingDesignManager.Instance.togetherParticle.transform.position = drager.transform.position;
+            RingDesignManager.Instance.togetherParticle.transform.position = mark.transform.position;
             RingDesignManager.Instance.togetherParticle.Play();
             AudioManager.Instance.PlaySoundEffect("UI/shiny", 1f, 0f);
-            Destroy(drager.gameObject);
+            Destroy(mark.gameObject);
             m_tool4Count++;
             if (m_tool4Count == 4)
             {
@@ -562,7 +562,6 @@ public class RingDesignViewController : BaseView
             {
                 tool.drager.OnTweenOverAction -= OnTool5Back;
                 tool.drager.OnTweenOverAction += OnTool5Back;
-                tool.startDragVoicePath = null;
                 tool.startDragVoicePath = null;
             }
 

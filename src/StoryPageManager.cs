@@ -374,15 +374,15 @@ public class StoryPageManager : GamePageManager
             // texture.
             if (www.error == null || www.error.Length == 0)
             {
-                Texture2D uClone = www.textureNonReadable;
+                Texture2D texture = www.textureNonReadable;
                 // Clamp keeps the edges of the text image from bleeding when it is scaled.
-                uClone.wrapMode = TextureWrapMode.Clamp;
-                sr.texture = uClone;
-                uClone.name = url;
+                texture.wrapMode = TextureWrapMode.Clamp;
+                sr.texture = texture;
+                texture.name = url;
 
                 if (callBack != null)
                 {
-                    callBack(uClone);
+                    callBack(texture);
                 }
             }
             else
