@@ -52,7 +52,7 @@ public class ClassRoomUIController : MonoBehaviour
 
     }
 
-    //Lv5_3 buy this page will unlock advanced tools
+    // Buying this page unlocks the advanced tools
     public void UnlockLevels()
     {
         // Includes inactive children so tools on a hidden bar are unlocked too.

@@ -64,7 +64,7 @@ public class ObjectOnDesk : MonoBehaviour
         }
     }
 
-    // Play effect action for 2_1 quanping Object
+    // Play effect action for a placed object
     public void PlayCompleteParticle()
     {
         // ParticlePos is a local position, so it depends on the particle's parent.
